@@ -1,0 +1,22 @@
+using Engine.Properties;
+using UnityEngine;
+
+/// <summary>
+/// Component with no behaviour yet.
+/// </summary>
+public class UISignalRelay : MonoBehaviour
+{
+    public UISignalRelay()
+    {
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+    }
+	
+    // Update is called once per frame
+    void Update()
+    {
+    }
+}
