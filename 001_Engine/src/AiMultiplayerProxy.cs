@@ -98,7 +98,7 @@ public class AiMultiplayerProxy : NetworkProxy
                 var rematchData = msg as GameMessage.RematchMessage;
                 // Only a Request is answered, and the reply comes back at once; other rematch
                 // signals are ignored.
-                if (rematchData.signal == GameMessage.RematchMessage.RematchSignal.Request)
+                if (rematchData.signal == GameMessage.RematchMessage.Signal.Request)
                     _controller.OnDataReceived(new GameMessage.RematchMessage());
                 break;
         }

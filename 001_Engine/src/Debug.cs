@@ -8,6 +8,8 @@ using UnityEngine;
 /// </summary>
 public static class Debug 
 {
+    public static bool isDebugBuild { get { return UnityEngine.Debug.isDebugBuild; } }
+
     public static void LogInfo(string message, UnityEngine.Object obj=null)
     {
         UnityEngine.Debug.Log( message, obj );

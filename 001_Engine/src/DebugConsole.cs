@@ -59,7 +59,7 @@ public sealed class DebugConsole : MonoBehaviour
 
 	private void Start()
 	{
-		this._input = base.GetComponent<InputInterface>().Context<DebugConsoleInputContext>();
+		this._input = base.GetComponent<UserInputInterface>().Context<DebugConsoleInputContext>();
 		this.m_commandHistoryEnumerator = new BidirectionalListEnumerator<string>(this.m_commandStringHistory, false);
 		// Visibility starts from the UI root's scene state. The Update call renders the panels
 		// once straight away.
@@ -93,7 +93,7 @@ public sealed class DebugConsole : MonoBehaviour
 
 	private void Update()
 	{
-		this._input = base.GetComponent<InputInterface>().Context<DebugConsoleInputContext>();
+		this._input = base.GetComponent<UserInputInterface>().Context<DebugConsoleInputContext>();
 		// The toggle is read from the global context of user 0, so it works while the console is
 		// hidden.
 		bool flag = this.IsAnyKeyPressed(Game.User[0].Input.Context<GlobalInputContext>(), this.ActionKeys.ActivateToggle);

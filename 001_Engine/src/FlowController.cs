@@ -47,7 +47,7 @@ public class FlowController : MonoBehaviour, MainMenuListener, MatchControllerLi
 
 	void Start ()
     {
-        Misara.StartSession();
+        Misara.StartSession(string.Empty);
         // Every Error or Exception log entry is reported from here, including ones that
         // Debug.LogError has already sent.
         Application.logMessageReceived += LogCallback;

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using U3DXT.Utils.CSharp;
-using U3DXT.Utils.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 

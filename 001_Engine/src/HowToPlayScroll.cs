@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using U3DXT.Utils.CSharp;
 
 public class HowToPlayScroll : MonoBehaviour{
 

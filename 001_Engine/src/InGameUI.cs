@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Match;
+using static Match;
 
 public class InGameUI : MonoBehaviour, UIController, PlayArea3D.PlayArea3DListener
 {
@@ -206,6 +206,7 @@ public class InGameUI : MonoBehaviour, UIController, PlayArea3D.PlayArea3DListen
         _animationState = AnimationState.WaitingForPlays;
 
         _lockedPanel.SetActive(false);
+        onCardsBecamePlayable.SafeInvoke();
 
         // Started per turn. It watches the slot for the turn after _lastTurnAnimated, the one
         // WaitForPlays is about to run.
@@ -402,6 +403,7 @@ public class InGameUI : MonoBehaviour, UIController, PlayArea3D.PlayArea3DListen
         _animationState = AnimationState.WaitingForPlays;
 
         _lockedPanel.SetActive(false);
+        onCardsBecamePlayable.SafeInvoke();
 
         StartCoroutine(TriggerEventWhenCardsUnplayable());
     }
@@ -416,6 +418,7 @@ public class InGameUI : MonoBehaviour, UIController, PlayArea3D.PlayArea3DListen
         yield return new WaitForSeconds(_durationBeforeLockedAppears);
 
         _lockedPanel.SetActive(true);
+        onCardsBecameUnplayable.SafeInvoke();
     }
 
     public bool PlayCard(CardDescriptor card)

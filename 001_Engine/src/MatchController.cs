@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cyletra.Authentication;
 using UnityEngine;
 using System.Collections;
 
@@ -354,7 +353,7 @@ public class MatchController : MatchListener,
             _rateAppController.AddGame();
             _rateAppController.SetLastResult(matchResult);
 
-            if ( matchResult == PokerHand.ComparisonResult.Victory )
+            if ( matchResult == PokerHand.ComparisonResult.Win )
             {
                 _rateAppController.AddWin();
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using U3DXT.iOS.Utils;
 using UnityEngine.UI;
 
 /// <summary>

@@ -164,10 +164,9 @@ public class AnalyticsProviderSwrve : AnalyticsProvider
 			Dictionary<string, object> payloadData = new Dictionary<string, object>();
 			if (dictionary.ContainsKey("swrve_payload"))
 			{
-				// The stored payload is decoded back into a dictionary so time_length can be
-				// merged into it. If the decode does not give a dictionary, the Add on the next
-				// line throws.
-				payloadData = MiniJSON.jsonDecode((string)dictionary["swrve_payload"]) as Dictionary<string, object>;
+				// The stored payload is decoded back (MiniJSON gives a Hashtable) and copied into a
+				// dictionary so time_length can be merged into it.
+				payloadData = ((Hashtable)MiniJSON.jsonDecode((string)dictionary["swrve_payload"])).Cast<DictionaryEntry>().ToDictionary((DictionaryEntry entry) => (string)entry.Key, (DictionaryEntry entry) => entry.Value);
 			}
 			// Add throws if the caller's payload already holds a time_length key.
 			payloadData.Add("time_length", length.ToString());

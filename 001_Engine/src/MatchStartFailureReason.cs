@@ -1,0 +1,6 @@
+public enum MatchStartFailureReason
+{
+    UserCancelledAction,
+    UnknownFailure,
+    AuthenticationFail,
+}

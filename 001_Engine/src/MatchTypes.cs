@@ -1,0 +1,5 @@
+public enum MatchTypes
+{
+    Offline,
+    Online,
+}

@@ -1,0 +1,4 @@
+public interface UserIdProvider
+{
+	string getUserId();
+}

@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The engine's part of a player's session: starts the scene SceneBuilder builds and carries out one
+/// command a line (screen, click, drag, type, key, send, wait), returning what it prints.
+/// </summary>
+public static class GameHost
+{
+    public const float FrameTime = 1f / 30f;
+
+    /// <summary>
+    /// Settings: GAME_PLAYERPREFS (the PlayerPrefs file), GAME_ANALYTICS_URL (events URL; unset sends
+    /// nothing), GAME_DEBUG_BUILD (0 or false for a release build).
+    /// </summary>
+    public static void Start(string playerPrefsPath, string analyticsUrl, bool debugBuild)
+    {
+        EngineHost.Reset();
+        string baseDir = AppContext.BaseDirectory;
+        EngineHost.ResourceFolders.Clear();
+        EngineHost.ResourceFolders.Add(Path.Combine(baseDir, "Resources"));
+        PlayerPrefs.FilePath = playerPrefsPath;
+        UnityEngine.Debug.isDebugBuild = debugBuild;
+        SceneBuilder.AnalyticsUrl = analyticsUrl;
+        EngineHost.RegisterScene(SceneBuilder.SceneName, SceneBuilder.Build);
+        Application.LoadLevel(SceneBuilder.SceneName);
+        EngineHost.Frame(FrameTime);
+    }
+
+    public static string Execute(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+        {
+            return string.Empty;
+        }
+        string rest = words.Length > 1 ? words[1] : string.Empty;
+        switch (words[0])
+        {
+            case "screen":
+                return Screen();
+            case "click":
+                return Act(rest, Click);
+            case "drag":
+                int split = rest.LastIndexOf(' ');
+                float dy = float.Parse(rest.Substring(split + 1), CultureInfo.InvariantCulture);
+                return Act(rest.Substring(0, split), go => Drag(go, dy));
+            case "type":
+                EngineHost.TypeText(rest.Replace("\\n", "\n"));
+                EngineHost.Frame(FrameTime);
+                return string.Empty;
+            case "key":
+                EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                EngineHost.Frame(FrameTime);
+                return string.Empty;
+            case "send":
+                int space = rest.LastIndexOf(' ');
+                string method = rest.Substring(space + 1);
+                return Act(rest.Substring(0, space), go => go.SendMessage(method));
+            case "wait":
+                EngineHost.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                return string.Empty;
+            default:
+                return "Unknown command: " + words[0] + "\n";
+        }
+    }
+
+    private static string Act(string path, Action<GameObject> action)
+    {
+        GameObject go = FindByPath(path);
+        if (go == null)
+        {
+            return "Nothing at " + path + "\n";
+        }
+        EngineHost.Invoke(() => action(go));
+        EngineHost.Frame(FrameTime);
+        return string.Empty;
+    }
+
+    /// <summary>A tap: pointer down, OnMouseDown, pointer up, click (a Button runs onClick), OnMouseUpAsButton.</summary>
+    private static void Click(GameObject go)
+    {
+        var data = new PointerEventData { position = EngineHost.MousePosition };
+        foreach (var handler in go.GetComponents<IPointerDownHandler>())
+        {
+            handler.OnPointerDown(data);
+        }
+        Message(go, "OnMouseDown");
+        foreach (var handler in go.GetComponents<IPointerUpHandler>())
+        {
+            handler.OnPointerUp(data);
+        }
+        foreach (var handler in go.GetComponents<IPointerClickHandler>())
+        {
+            handler.OnPointerClick(data);
+        }
+        Message(go, "OnMouseUpAsButton");
+    }
+
+    private static void Message(GameObject go, string method)
+    {
+        if (go.GetComponents<MonoBehaviour>().Any(b => HasMethod(b, method)))
+        {
+            go.SendMessage(method);
+        }
+    }
+
+    /// <summary>Drags a ScrollRect's content by dy (what choosing a bet on the wheel does).</summary>
+    private static void Drag(GameObject go, float dy)
+    {
+        var data = new PointerEventData { position = EngineHost.MousePosition, delta = new Vector2(0, dy) };
+        foreach (var handler in go.GetComponents<IBeginDragHandler>())
+        {
+            handler.OnBeginDrag(data);
+        }
+        foreach (var handler in go.GetComponents<IDragHandler>())
+        {
+            handler.OnDrag(data);
+        }
+        foreach (var handler in go.GetComponents<IEndDragHandler>())
+        {
+            handler.OnEndDrag(data);
+        }
+    }
+
+    private static bool HasMethod(object target, string method)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            if (type.GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly) != null)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>Every active object, from the roots down, in sibling order.</summary>
+    public static List<GameObject> ActiveObjects()
+    {
+        var result = new List<GameObject>();
+        foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+        {
+            Walk(root, result);
+        }
+        return result;
+    }
+
+    private static void Walk(Transform t, List<GameObject> result)
+    {
+        if (!t.gameObject.activeSelf)
+        {
+            return;
+        }
+        result.Add(t.gameObject);
+        foreach (Transform child in t)
+        {
+            Walk(child, result);
+        }
+    }
+
+    public static string PathOf(GameObject go)
+    {
+        string path = go.name;
+        for (Transform t = go.transform.parent; t != null; t = t.parent)
+        {
+            path = t.name + "/" + path;
+        }
+        return path;
+    }
+
+    public static GameObject FindByPath(string path)
+    {
+        return ActiveObjects().FirstOrDefault(go => PathOf(go) == path);
+    }
+
+    /// <summary>Each active Text with its path, each clickable object, each face-up card's face.</summary>
+    public static string Screen()
+    {
+        var output = new StringBuilder();
+        foreach (GameObject go in ActiveObjects())
+        {
+            string path = PathOf(go);
+            foreach (Text text in go.GetComponents<Text>())
+            {
+                if (text.enabled && !string.IsNullOrEmpty(text.text))
+                {
+                    output.Append("text   ").Append(path).Append(": ").Append(text.text.Replace("\n", "\\n")).Append('\n');
+                }
+            }
+            if (IsClickable(go))
+            {
+                output.Append("click  ").Append(path).Append('\n');
+            }
+            HandCard card = go.GetComponent<HandCard>();
+            if (card != null && card.Card != null && card.IsFacingUp)
+            {
+                output.Append("card   ").Append(path).Append(": ").Append(card.Card.Number).Append(" of ").Append(card.Card.Suit).Append("s\n");
+            }
+        }
+        return output.ToString();
+    }
+
+    private static bool IsClickable(GameObject go)
+    {
+        Button button = go.GetComponent<Button>();
+        if (button != null)
+        {
+            return button.enabled && button.interactable;
+        }
+        return go.GetComponents<IPointerClickHandler>().Length > 0 || go.GetComponents<MonoBehaviour>().Any(b => b.enabled && HasMethod(b, "OnMouseUpAsButton"));
+    }
+}

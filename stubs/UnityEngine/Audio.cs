@@ -1,0 +1,63 @@
+// Stand-in for Unity's audio: AudioClip, AudioSource, AudioListener (not the engine; just enough for the game's scripts to run)
+namespace UnityEngine
+{
+    /// <summary>
+    /// A silent clip: a name and a length.
+    /// </summary>
+    public sealed class AudioClip : Object
+    {
+        private float m_length;
+
+        private AudioClip()
+        {
+        }
+
+        public float length { get { return m_length; } }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            AudioClip clip = new AudioClip();
+            clip.name = name;
+            clip.m_length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
+            return clip;
+        }
+    }
+
+    /// <summary>
+    /// Plays nothing: keeps the clip and whether it was told to play.
+    /// </summary>
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public bool loop;
+
+        private bool m_playing;
+
+        public bool isPlaying { get { return m_playing; } }
+
+        public void Play()
+        {
+            m_playing = clip != null;
+        }
+
+        public void Stop()
+        {
+            m_playing = false;
+        }
+
+        public void PlayOneShot(AudioClip clip)
+        {
+        }
+
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+        }
+    }
+
+    public sealed class AudioListener : Behaviour
+    {
+        public static float volume = 1f;
+        public static bool pause;
+    }
+}
