@@ -190,7 +190,7 @@ public static class GameHost
             string path = PathOf(go);
             foreach (Text text in go.GetComponents<Text>())
             {
-                if (text.enabled && !string.IsNullOrEmpty(text.text))
+                if (text.enabled && text.color.a > 0 && !string.IsNullOrEmpty(text.text) && !FadedOut(go))
                 {
                     output.Append("text   ").Append(path).Append(": ").Append(text.text.Replace("\n", "\\n")).Append('\n');
                 }
@@ -206,6 +206,20 @@ public static class GameHost
             }
         }
         return output.ToString();
+    }
+
+    /// <summary>A CanvasGroup faded to nothing on the object or above it hides its texts.</summary>
+    private static bool FadedOut(GameObject go)
+    {
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            CanvasGroup group = t.GetComponent<CanvasGroup>();
+            if (group != null && group.alpha <= 0)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     private static bool IsClickable(GameObject go)

@@ -267,7 +267,7 @@ public class Match
             // A player may play only up to the turn the opponent is on. The first clause covers
             // the opponent having filled all five slots (no empty slot, index -1) while this
             // player is on the final turn.
-            if ((turnOpponentIsOn == -1 && currentTurn == HandSize - 1) || currentTurn <= turnOpponentIsOn)
+            if (currentTurn >= 0 && ((turnOpponentIsOn == -1 && currentTurn == HandSize - 1) || currentTurn <= turnOpponentIsOn))
             {
                 hopper[currentTurn] = card;
                 hand[i] = null;

@@ -148,7 +148,6 @@ public class PokerHand
 
 		bool tierce = false;
 		int pairs = 0;
-		int maxValue = -1;
 		for (int i = 0; i < count.Length; ++i)
 		{
 			// Returns immediately on four of a kind; the scoring numbers then hold only those
@@ -178,9 +177,6 @@ public class PokerHand
 
 				++pairs;
 			}
-
-			if (count[i] > 0 && i > maxValue)
-				maxValue = i;
 		}
 
 		if (tierce)
@@ -196,7 +192,7 @@ public class PokerHand
 		if (pairs > 0)
 			return pairs == 1 ? PokerHandRank.Pair : PokerHandRank.TwoPairs;
 
-		_scoringCardNumbers.Add((CardDescriptor.Numbers)maxValue);
+		_scoringCardNumbers.Add(_cards[4]);
 
 		return PokerHandRank.HighCard;
 	}

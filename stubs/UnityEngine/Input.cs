@@ -37,6 +37,11 @@ namespace UnityEngine
         {
             tapped.Add(key);
             down.Add(key);
+            // As in the engine, Backspace and Return also give "\b" and "\n" in inputString.
+            if (key == KeyCode.Backspace || key == KeyCode.Return || key == KeyCode.KeypadEnter)
+            {
+                inputString += key == KeyCode.Backspace ? "\b" : "\n";
+            }
         }
 
         internal static void Hold(KeyCode key, bool pressed)
