@@ -112,7 +112,7 @@ public static class GameHost
         }
     }
 
-    /// <summary>Drags a ScrollRect's content by dy (what choosing a bet on the wheel does).</summary>
+    /// <summary>Drags the pointer by dy on that object: a ScrollRect's content follows (choosing a bet), an EventTrigger calls its methods.</summary>
     private static void Drag(GameObject go, float dy)
     {
         var data = new PointerEventData { position = EngineHost.MousePosition, delta = new Vector2(0, dy) };
@@ -120,6 +120,8 @@ public static class GameHost
         {
             handler.OnBeginDrag(data);
         }
+        EngineHost.MousePosition += new Vector3(0, dy, 0);
+        data.position = EngineHost.MousePosition;
         foreach (var handler in go.GetComponents<IDragHandler>())
         {
             handler.OnDrag(data);
@@ -181,7 +183,7 @@ public static class GameHost
         return ActiveObjects().FirstOrDefault(go => PathOf(go) == path);
     }
 
-    /// <summary>Each active Text with its path, each clickable object, each face-up card's face.</summary>
+    /// <summary>Each active Text with its path, each clickable object, the betting wheel, each face-up card's face (glowing while playable, dimmed when it does not score).</summary>
     public static string Screen()
     {
         var output = new StringBuilder();
@@ -199,13 +201,69 @@ public static class GameHost
             {
                 output.Append("click  ").Append(path).Append('\n');
             }
+            GoldBettingUI wheel = go.GetComponent<GoldBettingUI>();
+            if (wheel != null)
+            {
+                output.Append(Wheel(path, wheel));
+            }
             HandCard card = go.GetComponent<HandCard>();
             if (card != null && card.Card != null && card.IsFacingUp)
             {
-                output.Append("card   ").Append(path).Append(": ").Append(card.Card.Number).Append(" of ").Append(card.Card.Suit).Append("s\n");
+                output.Append("card   ").Append(path).Append(": ").Append(card.Card.Number).Append(" of ").Append(card.Card.Suit).Append('s')
+                    .Append(card._glowParticles != null && card._glowParticles.isPlaying ? " (glowing)" : string.Empty)
+                    .Append(Dimmed(go) ? " (dimmed)\n" : "\n");
             }
         }
         return output.ToString();
+    }
+
+    /// <summary>
+    /// The betting wheel in tier order: the tier the arrows point at in brackets, a tier under its padlock
+    /// "(locked)", one greyed out for want of gold "(greyed)"; then the tier in the middle, in front.
+    /// </summary>
+    private static string Wheel(string path, GoldBettingUI wheel)
+    {
+        var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        var tiers = (Transform[])typeof(GoldBettingUI).GetField("betAmountButtons", flags).GetValue(wheel);
+        if (tiers == null)
+        {
+            return string.Empty;
+        }
+        int selected = (int)typeof(GoldBettingUI).GetField("selectedBetAmountIndex", flags).GetValue(wheel);
+        var greyed = (Material)typeof(GoldBettingUI).GetField("betAmountUnavailableMaterial", flags).GetValue(wheel);
+        var middle = (Transform)typeof(GoldBettingUI).GetField("foremostButton", flags).GetValue(wheel);
+        var line = new StringBuilder("wheel  ").Append(path).Append(':');
+        for (int i = 0; i < tiers.Length; i++)
+        {
+            line.Append(' ').Append(i == selected ? "[" + Amount(tiers[i]) + "]" : Amount(tiers[i]));
+            if (tiers[i].Find("PadLock").gameObject.activeSelf)
+            {
+                line.Append("(locked)");
+            }
+            else if (tiers[i].GetComponent<Image>().material == greyed)
+            {
+                line.Append("(greyed)");
+            }
+        }
+        if (middle != null)
+        {
+            line.Append("; in the middle: ").Append(Amount(middle));
+        }
+        return line.Append('\n').ToString();
+    }
+
+    /// <summary>A tier's amount as it reads, without its rich-text tags.</summary>
+    private static string Amount(Transform tier)
+    {
+        return System.Text.RegularExpressions.Regex.Replace(tier.Find("GoldText").GetComponent<Text>().text, "<[^>]*>", string.Empty);
+    }
+
+    /// <summary>A card drawn darker than half its colour (the results dim the cards that do not score).</summary>
+    private static bool Dimmed(GameObject go)
+    {
+        Renderer renderer = go.GetComponent<Renderer>();
+        Color color = renderer != null && renderer.sharedMaterial != null ? renderer.sharedMaterial.color : Color.white;
+        return Mathf.Max(color.r, Mathf.Max(color.g, color.b)) < 0.5f;
     }
 
     /// <summary>A CanvasGroup faded to nothing on the object or above it hides its texts.</summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class SceneBuilder
@@ -141,12 +142,16 @@ public static partial class SceneBuilder
         Label("Play", pages, "Each turn, play one card into your hopper before the clock runs out.");
         Label("Swap", pages, "Then the hands are swapped: the cards you leave go to your rival.");
         Label("Showdown", pages, "After the last turn the best poker hand in the hoppers wins the bet.");
-        ScrollRect scroll = area.gameObject.AddComponent<ScrollRect>();
-        scroll.horizontal = false;
-        scroll.content = pages;
         HowToPlayScroll howToPlayScroll = howToPlay.AddComponent<HowToPlayScroll>();
         Set(howToPlayScroll, "_scrollable", pages);
         Set(howToPlayScroll, "_scrollArea", area.gameObject);
+        EventTrigger drag = area.gameObject.AddComponent<EventTrigger>();
+        foreach (var (eventID, method) in new[] { (EventTriggerType.BeginDrag, "BeginDrag"), (EventTriggerType.Drag, "OnDrag") })
+        {
+            var entry = new EventTrigger.Entry { eventID = eventID };
+            entry.callback.AddPersistentListener(howToPlayScroll, method);
+            drag.triggers.Add(entry);
+        }
         Btn("Back", howToPlay.transform, menuUI, "OnHowToPlayBackClicked", "Back");
 
         GameObject rateApp = Node("RateApp", root.transform, false);

@@ -46,8 +46,10 @@ namespace UnityEngine
             m_playing = false;
         }
 
+        // As in Unity, isPlaying also reports a one-shot.
         public void PlayOneShot(AudioClip clip)
         {
+            m_playing |= clip != null;
         }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position)

@@ -1,4 +1,8 @@
-// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, pointer event data and handlers (not the engine; just enough for the game's scripts to run)
+// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, pointer event data and handlers, EventTrigger (not the engine; just enough for the game's scripts to run)
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
 namespace UnityEngine.EventSystems
 {
     /// <summary>
@@ -82,5 +86,52 @@ namespace UnityEngine.EventSystems
     public interface IEndDragHandler : IEventSystemHandler
     {
         void OnEndDrag(PointerEventData eventData);
+    }
+
+    public enum EventTriggerType
+    {
+        BeginDrag,
+        Drag
+    }
+
+    /// <summary>
+    /// Calls the methods wired to it in the Inspector (persistent listeners) when a drag begins or moves on its object.
+    /// </summary>
+    public class EventTrigger : MonoBehaviour, IBeginDragHandler, IDragHandler
+    {
+        [Serializable]
+        public class TriggerEvent : UnityEvent
+        {
+        }
+
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.BeginDrag);
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.Drag);
+        }
+
+        private void Execute(EventTriggerType id)
+        {
+            foreach (Entry entry in triggers)
+            {
+                if (entry.eventID == id)
+                {
+                    entry.callback.Invoke();
+                }
+            }
+        }
     }
 }

@@ -294,10 +294,13 @@ namespace Engine
                     }))
                 {
                     // The current activity ends here, while the next one starts only when the
-                    // transition completes.
+                    // transition completes (at once when its actions completed inside Attempt).
                     nextActivity.OnTransitioningTo();
-                    IsTransitioning = true;
-                    CurrentActivity.End(nextActivity);
+                    if (CurrentActivity != nextActivity)
+                    {
+                        IsTransitioning = true;
+                        CurrentActivity.End(nextActivity);
+                    }
                     return true;
                 }
             }
