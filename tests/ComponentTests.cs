@@ -92,10 +92,10 @@ public class ComponentTests : FreshEngineTest
         scroll.BeginDrag();
         EngineHost.MousePosition = new Vector3(0, 150);
         scroll.OnDrag();
-        Assert.Equal(150f, content.anchoredPosition.y);
+        float dragged = content.anchoredPosition.y;
         EngineHost.MousePosition = new Vector3(0, 400);
         scroll.OnDrag();
-        Assert.Equal(200f, content.anchoredPosition.y);
+        Assert.True(dragged == 150f && content.anchoredPosition.y == 200f); // clamped to the content beyond the view
     }
 
     [Fact]
@@ -160,7 +160,7 @@ public class ComponentTests : FreshEngineTest
         Assert.True(source.isPlaying);
         source.Stop();
         EngineHost.Run(1f);
-        Assert.False(source.isPlaying); // once per entry
+        Assert.False(source.isPlaying); // once per entry into the state
         animator.SetBool("Walking", false);
         EngineHost.Frame();
         animator.SetBool("Walking", true);
@@ -270,7 +270,7 @@ public class InspectorButtonTests : SceneTest
         Do("wait 0.1", "send 3DPlayArea DealCards", "wait 2");
         string screen = Screen();
         Assert.Contains("card   3DPlayArea/HandA/Slot1/Card(Clone): " + CardDescriptor.GetCardById(0).Number, screen);
-        Assert.DoesNotContain("PlayerHopper/Slot1/Card", screen);
+        Assert.DoesNotContain("PlayerHopper/Slot1/Card", screen); // Initialize cleared the hoppers
         Do("send 3DPlayArea FlipCardsDown", "wait 1");
         Assert.DoesNotContain("card   ", Screen());
         Do("send 3DPlayArea FlipCardsUp", "wait 1", "send 3DPlayArea CollapseCards");
