@@ -17,15 +17,14 @@ public static class GameHost
     public const float FrameTime = 1f / 30f;
 
     /// <summary>
-    /// Settings: GAME_PLAYERPREFS (the PlayerPrefs file), GAME_ANALYTICS_URL (events URL; unset sends
-    /// nothing), GAME_DEBUG_BUILD (0 or false for a release build).
+    /// Plays the scene afresh with these settings (Program reads them from the environment); a null or
+    /// empty analyticsUrl sends no events.
     /// </summary>
     public static void Start(string playerPrefsPath, string analyticsUrl, bool debugBuild)
     {
         EngineHost.Reset();
-        string baseDir = AppContext.BaseDirectory;
         EngineHost.ResourceFolders.Clear();
-        EngineHost.ResourceFolders.Add(Path.Combine(baseDir, "Resources"));
+        EngineHost.ResourceFolders.Add(Path.Combine(AppContext.BaseDirectory, "Resources"));
         PlayerPrefs.FilePath = playerPrefsPath;
         UnityEngine.Debug.isDebugBuild = debugBuild;
         SceneBuilder.AnalyticsUrl = analyticsUrl;
@@ -87,7 +86,7 @@ public static class GameHost
     /// <summary>A tap: pointer down, OnMouseDown, pointer up, click (a Button runs onClick), OnMouseUpAsButton.</summary>
     private static void Click(GameObject go)
     {
-        var data = new PointerEventData { position = EngineHost.MousePosition };
+        var data = new PointerEventData();
         foreach (var handler in go.GetComponents<IPointerDownHandler>())
         {
             handler.OnPointerDown(data);
@@ -115,20 +114,15 @@ public static class GameHost
     /// <summary>Drags the pointer by dy on that object: a ScrollRect's content follows (choosing a bet), an EventTrigger calls its methods.</summary>
     private static void Drag(GameObject go, float dy)
     {
-        var data = new PointerEventData { position = EngineHost.MousePosition, delta = new Vector2(0, dy) };
+        var data = new PointerEventData { delta = new Vector2(0, dy) };
         foreach (var handler in go.GetComponents<IBeginDragHandler>())
         {
             handler.OnBeginDrag(data);
         }
         EngineHost.MousePosition += new Vector3(0, dy, 0);
-        data.position = EngineHost.MousePosition;
         foreach (var handler in go.GetComponents<IDragHandler>())
         {
             handler.OnDrag(data);
-        }
-        foreach (var handler in go.GetComponents<IEndDragHandler>())
-        {
-            handler.OnEndDrag(data);
         }
     }
 
@@ -145,7 +139,7 @@ public static class GameHost
     }
 
     /// <summary>Every active object, from the roots down, in sibling order.</summary>
-    public static List<GameObject> ActiveObjects()
+    private static List<GameObject> ActiveObjects()
     {
         var result = new List<GameObject>();
         foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
@@ -168,19 +162,9 @@ public static class GameHost
         }
     }
 
-    public static string PathOf(GameObject go)
-    {
-        string path = go.name;
-        for (Transform t = go.transform.parent; t != null; t = t.parent)
-        {
-            path = t.name + "/" + path;
-        }
-        return path;
-    }
-
     public static GameObject FindByPath(string path)
     {
-        return ActiveObjects().FirstOrDefault(go => PathOf(go) == path);
+        return ActiveObjects().FirstOrDefault(go => go.LongName() == path);
     }
 
     /// <summary>Each active Text with its path, each clickable object, the betting wheel, each face-up card's face (glowing while playable, dimmed when it does not score).</summary>
@@ -189,7 +173,7 @@ public static class GameHost
         var output = new StringBuilder();
         foreach (GameObject go in ActiveObjects())
         {
-            string path = PathOf(go);
+            string path = go.LongName();
             foreach (Text text in go.GetComponents<Text>())
             {
                 if (text.enabled && text.color.a > 0 && !string.IsNullOrEmpty(text.text) && !FadedOut(go))
@@ -287,6 +271,6 @@ public static class GameHost
         {
             return button.enabled && button.interactable;
         }
-        return go.GetComponents<IPointerClickHandler>().Length > 0 || go.GetComponents<MonoBehaviour>().Any(b => b.enabled && HasMethod(b, "OnMouseUpAsButton"));
+        return go.GetComponents<MonoBehaviour>().Any(b => b.enabled && HasMethod(b, "OnMouseUpAsButton"));
     }
 }

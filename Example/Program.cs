@@ -3,7 +3,8 @@ using System.IO;
 
 /// <summary>
 /// The start: plays the game's scene and reads one command a line from standard input until it ends
-/// (see README). Settings come from environment variables (GameHost.Start).
+/// (see README). Settings: GAME_PLAYERPREFS (the PlayerPrefs file; playerprefs.txt here if unset),
+/// GAME_ANALYTICS_URL (events URL; unset sends nothing), GAME_DEBUG_BUILD (0 or false for a release build).
 /// </summary>
 public static class Program
 {

@@ -1,34 +1,25 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 public static partial class SceneBuilder
 {
-    /// <summary>The scene's 3D clock, kept so the results screen can be handed to it (WireClock).</summary>
-    private static UIClock3D _clock;
-
     /// <summary>
-    /// Gives the clock the results screen it hides under (UIClock3D._resultsScreen). Build() calls it once
-    /// BuildResultsScreen has made the screen.
+    /// Showdown (cameras, turn length, sounds), SCENE's animator, the 3D play area with its card prefab, the clock
+    /// (returned: Build hands it the results screen it hides under, made later).
     /// </summary>
-    public static void WireClock(ResultsScreen results)
-    {
-        Set(_clock, "_resultsScreen", results);
-    }
-
-    /// <summary>Showdown (cameras, turn length, sounds), SCENE's animator, the 3D play area with its card prefab, the clock.</summary>
-    private static void BuildPlayArea()
+    private static UIClock3D BuildPlayArea()
     {
         var showdown = new GameObject("Showdown").AddComponent<Showdown>();
         Camera mainCamera = Node3D("Main Camera", showdown.transform, new Vector3(0, 0, -10)).AddComponent<Camera>();
         mainCamera.tag = "MainCamera";
         GameSounds sounds = showdown.gameObject.AddComponent<GameSounds>();
         sounds.DongSound = MatchClip("Dong");
-        sounds.ThemeMusic = MatchClip("Theme");
         showdown.Sounds = sounds;
         showdown.TurnDuration = 10f;
 
         // PreGameUI and ResultsScreen set "InGame".
-        AnimatorWith(new GameObject("SCENE"), "InGame", "InGame");
+        new GameObject("SCENE").AddComponent<Animator>();
 
         var area = new GameObject("3DPlayArea");
         Camera cardCamera = Node3D("Camera", area.transform, new Vector3(0, 0, -10)).AddComponent<Camera>();
@@ -54,25 +45,27 @@ public static partial class SceneBuilder
         clock.tag = "3DUIClock";
         GameObject face = Node3D("Face", clock.transform);
         face.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Particles/Additive")) { name = "Clock" };
-        _clock = clock.AddComponent<UIClock3D>();
-        Set(_clock, "_hourHand", Node3D("HourHand", clock.transform).transform);
-        Set(_clock, "_minuteHand", Node3D("MinuteHand", clock.transform).transform);
-        Set(_clock, "_clock", face.transform);
-        Set(_clock, "_fadeUpCurve", Linear());
-        Set(_clock, "_fadeTint", new Color(1, 1, 1, 0.2f));
+        UIClock3D clock3D = clock.AddComponent<UIClock3D>();
+        Set(clock3D, "_hourHand", Node3D("HourHand", clock.transform).transform);
+        Set(clock3D, "_minuteHand", Node3D("MinuteHand", clock.transform).transform);
+        Set(clock3D, "_clock", face.transform);
+        Set(clock3D, "_fadeUpCurve", Linear());
+        Set(clock3D, "_fadeTint", new Color(1, 1, 1, 0.2f));
+        return clock3D;
     }
 
     /// <summary>The card prefab: HandCard, its Animator (FaceUp while IsFaceUp or IsRevealed), CardTrigger, collider, renderer, glow.</summary>
     private static GameObject BuildCard()
     {
         var card = new GameObject("Card");
-        GameObject glow = Node3D("Glow", card.transform);
-        glow.AddComponent<ParticleSystem>();
+        Node3D("Glow", card.transform).AddComponent<ParticleSystem>();
         SkinnedMeshRenderer renderer = card.AddComponent<SkinnedMeshRenderer>();
         renderer.sharedMaterial = new Material(Shader.Find("Card")) { name = "Card" };
         HandCard hand = card.AddComponent<HandCard>();
         // The results' final reveal (IsRevealed) shows the faces too, so the screen lists both hands there.
-        AnimatorWith(card, "FaceUp", "IsFaceUp", "FaceUp", "IsRevealed");
+        List<AnimatorStateRule> states = card.AddComponent<Animator>().states;
+        states.Add(new AnimatorStateRule { state = "FaceUp", parameter = "IsFaceUp" });
+        states.Add(new AnimatorStateRule { state = "FaceUp", parameter = "IsRevealed" });
         Set(card.AddComponent<CardTrigger>(), "_hc", hand);
         Set(hand, "_boxCol", card.AddComponent<BoxCollider>());
         Set(hand, "_defaultCardFront", Blank("CardFront"));
@@ -171,7 +164,6 @@ public static partial class SceneBuilder
         var view = (RectTransform)wheel.transform;
         view.sizeDelta = new Vector2(200, 440);
         view.pivot = new Vector2(0.5f, 0);
-        wheel.AddComponent<Image>();
         ScrollRect scroll = wheel.AddComponent<ScrollRect>();
         scroll.horizontal = false;
         scroll.content = (RectTransform)Node("Content", wheel.transform).transform;
@@ -190,7 +182,7 @@ public static partial class SceneBuilder
         tier.AddComponent<Image>().material = new Material(Shader.Find("UI/Default")) { name = "BetAmount" };
         Label("GoldText", tier.transform);
         Label("WinReqText", tier.transform);
-        Node("PadLock", tier.transform).AddComponent<Image>();
+        Node("PadLock", tier.transform);
         Set(gold, "betAmountButtonOriginal", tier.transform);
         Set(gold, "betAmountUnavailableMaterial", new Material(Shader.Find("UI/Greyscale")) { name = "BetAmountUnavailable" });
         Set(gold, "highlightColor", Color.white);
@@ -200,9 +192,7 @@ public static partial class SceneBuilder
         Set(gold, "selectedArrowR", Node("ArrowR", betting.transform).transform);
         Set(gold, "countdownText", Label("Countdown", betting.transform));
         Set(gold, "scrollClick", MatchClip("ScrollClick"));
-        GameObject mask = Node("GreyOut", betting.transform);
-        mask.AddComponent<Image>();
-        Set(gold, "_greyOutMask", mask);
+        Set(gold, "_greyOutMask", Node("GreyOut", betting.transform));
         Btn("Exit", betting.transform, gold, "OnExitButtonPressed", "EXIT");
         Button go = Btn("Go", betting.transform, null, null, "GO!");
         go.onClick.AddPersistentListener(gold, "OnAmountButtonPressed", go.gameObject);

@@ -5,15 +5,12 @@ using UnityEngine.UI;
 
 public static partial class SceneBuilder
 {
-    /// <summary>The ad manager BuildMenuServices makes, handed to the results screen built next.</summary>
-    private static ShowAds _adsManager;
-
     /// <summary>The menu level's services: ads, Google Play, rewards, daily reward, mute button, gold and wins, rate-app counts.</summary>
     private static RateAppController BuildMenuServices()
     {
         var ads = new GameObject("AdsManager");
         ads.tag = "AdsManager";
-        _adsManager = ads.AddComponent<ShowAds>();
+        ads.AddComponent<ShowAds>();
         ads.AddComponent<AdManager>();
 
         new GameObject("GooglePlayGames").AddComponent<GooglePlayGamesService>();
@@ -40,10 +37,8 @@ public static partial class SceneBuilder
         MuteButton mute = muteButton.gameObject.AddComponent<MuteButton>();
         muteButton.onClick.AddPersistentListener(mute, "OnMuteClicked");
         GameObject unmuted = Node("SoundOn", muteButton.transform);
-        unmuted.AddComponent<Image>();
         Label("Text", unmuted.transform, "Sound on");
         GameObject muted = Node("SoundOff", muteButton.transform, false);
-        muted.AddComponent<Image>();
         Label("Text", muted.transform, "Sound off");
         Set(mute, "_unmutedImage", unmuted);
         Set(mute, "_mutedImage", muted);
@@ -61,6 +56,7 @@ public static partial class SceneBuilder
     {
         GameObject root = Node("Results", null, false);
         ResultsScreen results = root.AddComponent<ResultsScreen>();
+        ShowAds ads = GameObject.FindGameObjectWithTag("AdsManager").GetComponent<ShowAds>();
         Image opponent = Node("Opponent", root.transform).AddComponent<Image>();
         Set(results, "opponentHandRankText", Label("Hand", opponent.transform));
         Set(results, "opponentResultText", Label("Result", opponent.transform));
@@ -78,11 +74,11 @@ public static partial class SceneBuilder
         Set(results, "losingsRoot", Banner("Lost", winnings.transform, "Bet lost"));
         Set(results, "drawReturnsRoot", Banner("DrawReturn", winnings.transform, string.Empty));
         Set(results, "betTierUnlockedRoot", Banner("TierUp", winnings.transform, "New bet tier unlocked!"));
-        Set(results, "adButtonRoot", Btn("Ad", winnings.transform, _adsManager, "ShowAd", "Watch an ad").gameObject);
+        Set(results, "adButtonRoot", Btn("Ad", winnings.transform, ads, "ShowAd", "Watch an ad").gameObject);
         Set(results, "exitButton", Btn("Continue", winnings.transform, results, "Exit", "Continue").gameObject);
         Set(results, "rematchButton", Btn("Rematch", winnings.transform, results, "Rematch", "Rematch").gameObject);
         Btn("Back", winnings.transform, results, "BackToResults", "Back");
-        Set(results, "adsManager", _adsManager);
+        Set(results, "adsManager", ads);
 
         Set(results, "_winTint", new Color(1f, 0.85f, 0.3f, 1f));
         Set(results, "_loseTint", new Color(0.5f, 0.5f, 0.5f, 1f));
@@ -92,18 +88,17 @@ public static partial class SceneBuilder
         Set(results, "_drawSprite", Blank("Draw"));
 
         GameObject cowboys = Node3D("Cowboys", null);
-        Set(results, "_playerCowboyAnimator", AnimatorWith(Node3D("Player", cowboys.transform), "Dead", "IsDead", "Drawn", "Draw"));
-        Set(results, "_opponentCowboyAnimator", AnimatorWith(Node3D("Opponent", cowboys.transform), "Dead", "IsDead", "Drawn", "Draw"));
+        Set(results, "_playerCowboyAnimator", Node3D("Player", cowboys.transform).AddComponent<Animator>());
+        Set(results, "_opponentCowboyAnimator", Node3D("Opponent", cowboys.transform).AddComponent<Animator>());
         // The intro animator is SCENE's (BuildPlayArea makes it; PreGameUI sets its InGame, HideResults clears it).
         Set(results, "_introAnimator", GameObject.Find("SCENE").GetComponent<Animator>());
         return results;
     }
 
-    /// <summary>A results banner: an image whose child Text the screen fills in.</summary>
+    /// <summary>A results banner: an object whose child Text the screen fills in.</summary>
     private static GameObject Banner(string name, Transform parent, string text)
     {
         GameObject go = Node(name, parent, false);
-        go.AddComponent<Image>();
         Label("Text", go.transform, text);
         return go;
     }
@@ -131,12 +126,8 @@ public static partial class SceneBuilder
         GameObject howToPlay = Node("HowToPlay", root.transform, false);
         ((RectTransform)howToPlay.transform).sizeDelta = new Vector2(600f, 800f);
         Set(menuUI, "_howToPlay", howToPlay);
-        RectTransform area = (RectTransform)Node("Area", howToPlay.transform).transform;
-        area.anchorMin = Vector2.zero;
-        area.anchorMax = Vector2.one;
-        area.sizeDelta = Vector2.zero;
-        RectTransform pages = (RectTransform)Node("Pages", area).transform;
-        pages.anchorMin = pages.anchorMax = pages.pivot = new Vector2(0.5f, 1f);
+        GameObject area = Node("Area", howToPlay.transform);
+        RectTransform pages = (RectTransform)Node("Pages", area.transform).transform;
         pages.sizeDelta = new Vector2(600f, 2000f);
         Label("Deal", pages, "Each player is dealt five cards.");
         Label("Play", pages, "Each turn, play one card into your hopper before the clock runs out.");
@@ -144,8 +135,7 @@ public static partial class SceneBuilder
         Label("Showdown", pages, "After the last turn the best poker hand in the hoppers wins the bet.");
         HowToPlayScroll howToPlayScroll = howToPlay.AddComponent<HowToPlayScroll>();
         Set(howToPlayScroll, "_scrollable", pages);
-        Set(howToPlayScroll, "_scrollArea", area.gameObject);
-        EventTrigger drag = area.gameObject.AddComponent<EventTrigger>();
+        EventTrigger drag = area.AddComponent<EventTrigger>();
         foreach (var (eventID, method) in new[] { (EventTriggerType.BeginDrag, "BeginDrag"), (EventTriggerType.Drag, "OnDrag") })
         {
             var entry = new EventTrigger.Entry { eventID = eventID };
@@ -177,7 +167,6 @@ public static partial class SceneBuilder
         // Last child, over the menu: FlowController hides it by tag unless the tutorial starts.
         GameObject splash = Node("Splash", root.transform);
         splash.tag = "TutorialSplash";
-        splash.AddComponent<Image>();
         Label("Text", splash.transform, "Welcome, stranger. Your first duel is about to begin...");
         return Prefab<MainMenuUI>(root);
     }

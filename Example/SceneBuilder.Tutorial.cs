@@ -4,13 +4,12 @@ using UnityEngine.UI;
 public static partial class SceneBuilder
 {
     /// <summary>
-    /// The tutorial: a canvas over the in-game UI it creates, with the dimming fade and its clear hole, the
+    /// The tutorial, over the in-game UI it creates: its raycaster, the dimming fade and its clear hole, the
     /// message box, and the full-screen tap-to-continue overlay.
     /// </summary>
     private static TutorialMatch BuildTutorialPrefab(InGameUI inGamePrefab)
     {
         GameObject root = Node("Tutorial", null);
-        root.AddComponent<Canvas>();
         root.AddComponent<GraphicRaycaster>();
         TutorialMatch tutorial = root.AddComponent<TutorialMatch>();
         Set(tutorial, "_inGameUIPrefab", inGamePrefab);
@@ -37,14 +36,12 @@ public static partial class SceneBuilder
     private static void RegisterDialogs()
     {
         GameObject sent = Node("RematchSent", null);
-        sent.AddComponent<Canvas>();
         RematchRequestSentUI sentUI = sent.AddComponent<RematchRequestSentUI>();
         Label("Text", sent.transform, "WAITING FOR YOUR RIVAL TO ACCEPT THE REMATCH");
         Btn("Cancel", sent.transform, sentUI, "Cancel", "CANCEL");
         EngineHost.RegisterResource("RematchRequestSentUI", EngineHost.MakeTemplate(sent));
 
         GameObject received = Node("RematchReceived", null);
-        received.AddComponent<Canvas>();
         RematchRequestReceivedUI receivedUI = received.AddComponent<RematchRequestReceivedUI>();
         Label("Text", received.transform, "YOUR RIVAL WANTS A REMATCH");
         Btn("Accept", received.transform, receivedUI, "OnAccept", "ACCEPT");
@@ -52,7 +49,6 @@ public static partial class SceneBuilder
         EngineHost.RegisterResource("RematchRequestReceivedUI", EngineHost.MakeTemplate(received));
 
         GameObject failed = Node("RematchFailed", null);
-        failed.AddComponent<Canvas>();
         RematchRequestFailedUI failedUI = failed.AddComponent<RematchRequestFailedUI>();
         Set(failedUI, "messageText", Label("Text", failed.transform));
         Btn("Ok", failed.transform, failedUI, "OnOkPressed", "OK");

@@ -3,17 +3,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The daily reward panel: one label per day of the streak with its reward, today's in its own
-/// colour, and today's reward. Its claim button calls DailyReward.GiveDailyReward, which closes it.
+/// The daily reward panel: one label per day of the streak with its reward, and today's reward.
+/// Its claim button calls DailyReward.GiveDailyReward, which closes it.
 /// </summary>
 public class DailyRewardUIController : MonoBehaviour
 {
     [SerializeField]
     private Text[] _dayTexts;
-    [SerializeField]
-    private Color _todayColor = Color.yellow;
-    [SerializeField]
-    private Color _otherDayColor = Color.white;
     [SerializeField]
     private Text _todayRewardText;
 
@@ -26,7 +22,6 @@ public class DailyRewardUIController : MonoBehaviour
             if (hasReward)
             {
                 _dayTexts[i].text = "Day " + (i + 1) + "\n" + rewards[i];
-                _dayTexts[i].color = i == dayIndex ? _todayColor : _otherDayColor;
             }
         }
         _todayRewardText.text = "Day " + (dayIndex + 1) + " reward: " + rewards[dayIndex];

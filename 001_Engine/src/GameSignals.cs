@@ -7,30 +7,25 @@ using Engine.Messaging;
 /// </summary>
 public class GameSignals
 {
-    private readonly List<KeyValuePair<object, Action<ISignal>>> _listeners = new List<KeyValuePair<object, Action<ISignal>>>();
+    private readonly List<Action<ISignal>> _listeners = new List<Action<ISignal>>();
 
     /// <summary>
-    /// The handle identifies this registration for <see cref="StopListening"/>.
+    /// The handle identifies this registration.
     /// </summary>
     public void ListenForSignals(Action<ISignal> listener, out object handle)
     {
         handle = new object();
-        _listeners.Add(new KeyValuePair<object, Action<ISignal>>(handle, listener));
-    }
-
-    public void StopListening(object handle)
-    {
-        _listeners.RemoveAll(entry => entry.Key == handle);
+        _listeners.Add(listener);
     }
 
     /// <summary>
-    /// Listeners added or removed while a signal is handed out take effect from the next one.
+    /// Listeners added while a signal is handed out take effect from the next one.
     /// </summary>
     public void Broadcast(ISignal signal)
     {
-        foreach (var entry in _listeners.ToArray())
+        foreach (Action<ISignal> listener in _listeners.ToArray())
         {
-            entry.Value(signal);
+            listener(signal);
         }
     }
 }

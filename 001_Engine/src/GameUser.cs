@@ -9,7 +9,7 @@ public class GameUser
 
     /// <summary>
     /// Created on first use on an object of its own, kept across level loads, and created again
-    /// once that object has been destroyed; the user's global context is declared on it.
+    /// once that object has been destroyed.
     /// </summary>
     public UserInputInterface Input
     {
@@ -20,7 +20,6 @@ public class GameUser
                 var go = new GameObject("UserInput");
                 Object.DontDestroyOnLoad(go);
                 _input = go.AddComponent<UserInputInterface>();
-                _input.DeclareContext(new GlobalInputContext(_input));
             }
             return _input;
         }

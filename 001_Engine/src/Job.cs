@@ -6,12 +6,9 @@ using System.Collections;
 /// </summary>
 public class Job
 {
-    private readonly IEnumerator _routine;
-
     private Job(IEnumerator routine)
     {
-        _routine = routine;
-        JobManager.instance.StartCoroutine(_routine);
+        JobManager.instance.StartCoroutine(routine);
     }
 
     /// <summary>

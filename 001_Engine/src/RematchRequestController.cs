@@ -11,10 +11,6 @@ using Signal = GameMessage.RematchMessage.Signal;
 /// </summary>
 public class RematchRequestController
 {
-    private const string SentDialog = "RematchRequestSentUI";
-    private const string ReceivedDialog = "RematchRequestReceivedUI";
-    private const string FailedDialog = "RematchRequestFailedUI";
-
     private readonly NetworkProxy _proxy;
     private readonly Action _startRematch;
     private readonly Action _onUnsuccessful;
@@ -49,8 +45,8 @@ public class RematchRequestController
 
         _requestSent = true;
         // Opened before sending: the computer opponent answers within SendMessage.
-        _sentUI = OpenDialog<RematchRequestSentUI>(SentDialog);
-        _sentUI.Open(Cancel);
+        _sentUI = OpenDialog<RematchRequestSentUI>();
+        _sentUI.Open(() => GiveUp(Signal.Cancel));
         Send(Signal.Request);
     }
 
@@ -71,8 +67,8 @@ public class RematchRequestController
                 else if (!_requestReceived)
                 {
                     _requestReceived = true;
-                    _receivedUI = OpenDialog<RematchRequestReceivedUI>(ReceivedDialog);
-                    _receivedUI.Open(Accept, Decline);
+                    _receivedUI = OpenDialog<RematchRequestReceivedUI>();
+                    _receivedUI.Open(Accept, () => GiveUp(Signal.Decline));
                 }
                 break;
             case Signal.Accept:
@@ -106,24 +102,16 @@ public class RematchRequestController
         StartRematch();
     }
 
-    private void Decline()
+    /// <summary>
+    /// The player declines the opponent's request or cancels ours.
+    /// </summary>
+    private void GiveUp(Signal signal)
     {
         if (_finished)
         {
             return;
         }
-        Send(Signal.Decline);
-        Finish();
-        _onUnsuccessful.SafeInvoke();
-    }
-
-    private void Cancel()
-    {
-        if (_finished)
-        {
-            return;
-        }
-        Send(Signal.Cancel);
+        Send(signal);
         Finish();
         _onUnsuccessful.SafeInvoke();
     }
@@ -137,7 +125,7 @@ public class RematchRequestController
     private void Fail(string message)
     {
         Finish();
-        OpenDialog<RematchRequestFailedUI>(FailedDialog).Initialize(message);
+        OpenDialog<RematchRequestFailedUI>().Initialize(message);
         _onUnsuccessful.SafeInvoke();
     }
 
@@ -162,9 +150,9 @@ public class RematchRequestController
         _proxy.SendMessage(new GameMessage.RematchMessage { signal = signal });
     }
 
-    private static T OpenDialog<T>(string name) where T : Component
+    private static T OpenDialog<T>() where T : Component
     {
-        GameObject dialog = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(name));
+        GameObject dialog = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name));
         return dialog.GetComponent<T>();
     }
 }

@@ -7,7 +7,6 @@ using UnityEngine;
 /// </summary>
 public class Timer : MonoBehaviour
 {
-    private float _timeRemaining;
     private Action _onComplete;
     private bool _stopped;
 
@@ -16,15 +15,12 @@ public class Timer : MonoBehaviour
     /// </summary>
     public event Action onTimerComplete;
 
-    public float TimeRemaining
-    {
-        get { return _timeRemaining; }
-    }
+    public float TimeRemaining { get; private set; }
 
     public static Timer Create(float seconds, Action onComplete = null)
     {
         Timer timer = new GameObject("Timer").AddComponent<Timer>();
-        timer._timeRemaining = seconds;
+        timer.TimeRemaining = seconds;
         timer._onComplete = onComplete;
         return timer;
     }
@@ -45,8 +41,8 @@ public class Timer : MonoBehaviour
             return;
         }
 
-        _timeRemaining = Mathf.Max(0f, _timeRemaining - Time.deltaTime);
-        if (_timeRemaining <= 0f)
+        TimeRemaining = Mathf.Max(0f, TimeRemaining - Time.deltaTime);
+        if (TimeRemaining <= 0f)
         {
             _stopped = true;
             onTimerComplete.SafeInvoke();

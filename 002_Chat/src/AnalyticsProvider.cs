@@ -14,7 +14,7 @@ public abstract class AnalyticsProvider : MonoBehaviour
 
 	protected bool _sessionStarted;
 
-	private Dictionary<string, float> _timedEventStarts = new Dictionary<string, float>();
+	private readonly Dictionary<string, float> _timedEventStarts = new Dictionary<string, float>();
 
 	public bool IsActive()
 	{
@@ -24,7 +24,7 @@ public abstract class AnalyticsProvider : MonoBehaviour
 	protected void Init()
 	{
 		_sessionStarted = false;
-		_timedEventStarts = new Dictionary<string, float>();
+		_timedEventStarts.Clear();
 	}
 
 	public void DoSendEvent(AnalyticsEventType type, Dictionary<string, object> payload = null)

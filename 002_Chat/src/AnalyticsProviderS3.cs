@@ -13,15 +13,7 @@ public class AnalyticsProviderS3 : AnalyticsProvider
 
 	private string _gameId;
 
-	private Dictionary<string, Dictionary<string, object>> _pendingTimedEvents = new Dictionary<string, Dictionary<string, object>>();
-
-	protected void Awake()
-	{
-		if (_active)
-		{
-			Init();
-		}
-	}
+	private readonly Dictionary<string, Dictionary<string, object>> _pendingTimedEvents = new Dictionary<string, Dictionary<string, object>>();
 
 	public void Configure(string host, string eventUrl, string gameId)
 	{

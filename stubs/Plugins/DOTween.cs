@@ -20,21 +20,16 @@ namespace DG.Tweening
 
     public enum RotateMode
     {
-        Fast,
         FastBeyond360,
     }
 
     public delegate void TweenCallback();
 
-    public abstract class Tween
+    public class Tweener
     {
         internal float delay;
         internal Ease ease = Ease.Linear;
         internal TweenCallback onComplete;
-    }
-
-    public class Tweener : Tween
-    {
         private readonly Transform _target;
         private readonly float _duration;
         private readonly Action _begin;
@@ -145,7 +140,7 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 from = Vector3.zero;
             return new Tweener(target, duration, () => from = target.position, t => target.position = from + (endValue - from) * t);
@@ -158,31 +153,23 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Fast turns each axis the short way; FastBeyond360 goes to the given angles as they are (+360 is a full turn).
+        /// FastBeyond360 goes to the given angles as they are (+360 is a full turn).
         /// </summary>
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
             Vector3 from = Vector3.zero;
-            Vector3 change = Vector3.zero;
-            return new Tweener(target, duration, () =>
-            {
-                from = target.localEulerAngles;
-                change = endValue - from;
-                if (mode == RotateMode.Fast)
-                {
-                    change = new Vector3(ShortAngle(change.x), ShortAngle(change.y), ShortAngle(change.z));
-                }
-            }, t => target.localRotation = Quaternion.Euler(from + change * t));
+            return new Tweener(target, duration, () => from = target.localEulerAngles,
+                t => target.localRotation = Quaternion.Euler(from + (endValue - from) * t));
         }
 
-        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato, float elasticity = 1)
         {
             Vector3 from = Vector3.zero;
             return new Tweener(target, duration, () => from = target.localScale,
                 t => target.localScale = t >= 1f ? from : from + punch * Wave(t, vibrato));
         }
 
-        public static Tweener DOShakeRotation(this Transform target, float duration, float strength = 90, int vibrato = 10, float randomness = 90, bool fadeOut = true)
+        public static Tweener DOShakeRotation(this Transform target, float duration, float strength, int vibrato, float randomness)
         {
             Quaternion fromRotation = Quaternion.identity;
             Vector3 from = Vector3.zero;
@@ -202,37 +189,23 @@ namespace DG.Tweening
         {
             return Mathf.Sin(Mathf.PI * Math.Max(1, vibrato) * t) * (1f - t);
         }
-
-        private static float ShortAngle(float degrees)
-        {
-            degrees %= 360f;
-            if (degrees > 180f)
-            {
-                degrees -= 360f;
-            }
-            else if (degrees < -180f)
-            {
-                degrees += 360f;
-            }
-            return degrees;
-        }
     }
 
     public static class TweenSettingsExtensions
     {
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        public static T SetDelay<T>(this T t, float delay) where T : Tweener
         {
             t.delay = delay;
             return t;
         }
 
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        public static T SetEase<T>(this T t, Ease ease) where T : Tweener
         {
             t.ease = ease;
             return t;
         }
 
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tweener
         {
             t.onComplete = action;
             return t;

@@ -33,13 +33,11 @@ public class PhotonView : MonoBehaviour
 
 public class PhotonPlayer
 {
-    public readonly bool isLocal;
     public string name;
     internal readonly List<PhotonTestServer.SentEvent> received = new List<PhotonTestServer.SentEvent>();
 
-    public PhotonPlayer(bool isLocal, int actorID, string name)
+    internal PhotonPlayer(int actorID, string name)
     {
-        this.isLocal = isLocal;
         ID = actorID;
         this.name = name;
     }
@@ -50,9 +48,11 @@ public class PhotonPlayer
     public int ID { get; internal set; }
 }
 
-public class RoomInfo
+public class Room
 {
     internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
+    internal PhotonPlayer master;
+    internal int lastActorId;
 
     public string name { get; internal set; }
     public int maxPlayers { get; internal set; }
@@ -61,12 +61,6 @@ public class RoomInfo
     {
         get { return players.Count; }
     }
-}
-
-public class Room : RoomInfo
-{
-    internal PhotonPlayer master;
-    internal int lastActorId;
 
     internal bool IsFull
     {
@@ -81,7 +75,6 @@ public class RoomOptions
 
 public class TypedLobby
 {
-    public static readonly TypedLobby Default = new TypedLobby();
 }
 
 public class RaiseEventOptions
@@ -102,7 +95,7 @@ public static class PhotonNetwork
 
     internal static ClientState state = ClientState.Disconnected;
     internal static Room currentRoom;
-    internal static PhotonPlayer local = new PhotonPlayer(true, -1, "");
+    internal static PhotonPlayer local = new PhotonPlayer(-1, "");
     internal static readonly List<Room> rooms = new List<Room>();
 
     public static PhotonPlayer player
@@ -254,7 +247,7 @@ public static class PhotonNetwork
         {
             if (other != local)
             {
-                other.received.Add(new PhotonTestServer.SentEvent(eventCode, eventContent, local.ID));
+                other.received.Add(new PhotonTestServer.SentEvent(eventContent));
             }
         }
         return true;
@@ -295,15 +288,11 @@ public static class PhotonTestServer
 {
     public class SentEvent
     {
-        public readonly byte Code;
         public readonly object Content;
-        public readonly int SenderId;
 
-        public SentEvent(byte code, object content, int senderId)
+        internal SentEvent(object content)
         {
-            Code = code;
             Content = content;
-            SenderId = senderId;
         }
     }
 
@@ -427,13 +416,13 @@ public static class PhotonTestServer
         PhotonNetwork.rooms.Clear();
         PhotonNetwork.currentRoom = null;
         PhotonNetwork.state = PhotonNetwork.ClientState.Disconnected;
-        PhotonNetwork.local = new PhotonPlayer(true, -1, "");
+        PhotonNetwork.local = new PhotonPlayer(-1, "");
         PhotonNetwork.OnEventCall = null;
     }
 
     private static PhotonPlayer Join(Room target, string name)
     {
-        PhotonPlayer remote = new PhotonPlayer(false, ++target.lastActorId, name);
+        PhotonPlayer remote = new PhotonPlayer(++target.lastActorId, name);
         target.players.Add(remote);
         if (target.master == null)
         {

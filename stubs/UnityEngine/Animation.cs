@@ -33,7 +33,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Seconds (times speed) since the state was entered; every state lasts one second.
+        /// Seconds since the state was entered; every state lasts one second.
         /// </summary>
         public float normalizedTime { get { return m_NormalizedTime; } }
     }
@@ -55,14 +55,14 @@ namespace UnityEngine
 
     /// <summary>
     /// Parameters and layer weights, with no clips. The current state is the first rule of <see cref="states"/>
-    /// whose bool is true, else <see cref="defaultState"/> (all layers report it). Each frame the animator
-    /// notices a change of state and calls the rules' behaviours.
+    /// whose bool is true, else "Idle" (all layers report it). Each frame the animator notices a change of state
+    /// and calls the rules' behaviours.
     /// </summary>
     public class Animator : MonoBehaviour
     {
+        private const string DefaultState = "Idle";
+
         public List<AnimatorStateRule> states = new List<AnimatorStateRule>();
-        public string defaultState = "Idle";
-        public float speed = 1f;
 
         private Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
         private Dictionary<string, float> m_Floats = new Dictionary<string, float>();
@@ -110,7 +110,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             AnimatorStateRule rule = CurrentRule();
-            string state = rule == null ? defaultState : rule.state;
+            string state = rule == null ? DefaultState : rule.state;
             return new AnimatorStateInfo(state, state == m_State ? m_StateTime : 0f);
         }
 
@@ -129,7 +129,7 @@ namespace UnityEngine
         private void Update()
         {
             AnimatorStateRule rule = CurrentRule();
-            string state = rule == null ? defaultState : rule.state;
+            string state = rule == null ? DefaultState : rule.state;
             if (state != m_State)
             {
                 if (m_Rule != null)
@@ -152,7 +152,7 @@ namespace UnityEngine
             }
             else
             {
-                m_StateTime += Time.deltaTime * speed;
+                m_StateTime += Time.deltaTime;
             }
             if (m_Rule != null)
             {

@@ -6,7 +6,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -31,7 +30,7 @@ namespace UnityEngine
         }
 
         public static int targetFrameRate { get; set; } = -1;
-        public static string bundleIdentifier { get; set; } = "com.example.game";
+        public static string bundleIdentifier { get; } = "com.example.game";
 
         public static void OpenURL(string url)
         {
@@ -102,11 +101,6 @@ namespace UnityEngine
         }
 
         public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
-        public static void LogFormat(Object context, string format, params object[] args)
         {
             Log(string.Format(format, args));
         }

@@ -2,23 +2,18 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// A silent clip: a name and a length.
+    /// A silent clip: only a name.
     /// </summary>
     public sealed class AudioClip : Object
     {
-        private float m_length;
-
         private AudioClip()
         {
         }
-
-        public float length { get { return m_length; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             AudioClip clip = new AudioClip();
             clip.name = name;
-            clip.m_length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
             return clip;
         }
     }
@@ -29,8 +24,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
-        public bool loop;
 
         private bool m_playing;
 
@@ -60,6 +53,5 @@ namespace UnityEngine
     public sealed class AudioListener : Behaviour
     {
         public static float volume = 1f;
-        public static bool pause;
     }
 }

@@ -1,15 +1,11 @@
-// Stand-in for Unity's coroutine types: YieldInstruction, Coroutine, WaitForSeconds, AsyncOperation (not the engine; just enough for the game's scripts to run).
+// Stand-in for Unity's coroutine types: Coroutine, WaitForSeconds, AsyncOperation (not the engine; just enough for the game's scripts to run).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -19,7 +15,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
@@ -27,7 +23,7 @@ namespace UnityEngine
 
     // Runs on the frame loop: a nested IEnumerator runs inside it at once; anything else it
     // yields is waited for, at least until the next frame.
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;

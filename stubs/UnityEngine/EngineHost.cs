@@ -182,7 +182,7 @@ namespace UnityEngine
             Input.Type(text);
         }
 
-        /// <summary>GetKeyDown and GetKey on the next frame, GetKeyUp on the one after.</summary>
+        /// <summary>GetKeyDown and GetKey on the next frame only.</summary>
         public static void PressKey(KeyCode key)
         {
             Input.Press(key);

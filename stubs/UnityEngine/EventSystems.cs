@@ -6,46 +6,21 @@ using UnityEngine.Events;
 namespace UnityEngine.EventSystems
 {
     /// <summary>
-    /// Base of the UI components; the messages are virtual, as the engine declares them.
+    /// Base of the UI components.
     /// </summary>
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake()
-        {
-        }
-
-        protected virtual void OnEnable()
-        {
-        }
-
-        protected virtual void Start()
-        {
-        }
-
-        protected virtual void OnDisable()
-        {
-        }
-
-        protected virtual void OnDestroy()
-        {
-        }
-
         public virtual bool IsActive()
         {
             return enabled && gameObject.activeInHierarchy;
         }
     }
 
-    public class BaseEventData
-    {
-    }
-
     /// <summary>
     /// One pointer event: where the pointer is (screen pixels) and how far it moved since the last event.
     /// </summary>
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
-        public Vector2 position;
         public Vector2 delta;
 
         public bool IsPointerMoving()
@@ -54,38 +29,29 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IBeginDragHandler : IEventSystemHandler
+    public interface IBeginDragHandler
     {
         void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
-    }
-
-    public interface IEndDragHandler : IEventSystemHandler
-    {
-        void OnEndDrag(PointerEventData eventData);
     }
 
     public enum EventTriggerType

@@ -14,10 +14,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public Transform transform { get; internal set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -62,11 +58,6 @@ namespace UnityEngine
             EngineHost.ActiveChanged(this, was);
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -84,12 +75,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in require.types)
+                if (GetComponent(require.type) == null)
                 {
-                    if (GetComponent(needed) == null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(require.type);
                 }
             }
             var component = (Component)Activator.CreateInstance(componentType, true);
@@ -149,19 +137,6 @@ namespace UnityEngine
                 Collect(found, includeInactive, false);
             }
             return found.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; !(t is null); t = t.parentT)
-            {
-                T found = t.go.GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default(T);
         }
 
         void Collect<T>(List<T> found, bool includeInactive, bool selfOnly)
@@ -242,21 +217,14 @@ namespace UnityEngine
 
         public static GameObject FindGameObjectWithTag(string tag)
         {
-            GameObject[] found = FindGameObjectsWithTag(tag);
-            return found.Length > 0 ? found[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var found = new List<GameObject>();
             foreach (GameObject go in EngineHost.objects)
             {
                 if (!go.destroyed && go.activeInHierarchy && go.tag == tag)
                 {
-                    found.Add(go);
+                    return go;
                 }
             }
-            return found.ToArray();
+            return null;
         }
     }
 }

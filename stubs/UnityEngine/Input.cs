@@ -8,7 +8,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> tapped = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; internal set; }
         public static string inputString { get; private set; } = "";
@@ -23,11 +22,6 @@ namespace UnityEngine
             return down.Contains(key);
         }
 
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return up.Contains(key);
-        }
-
         internal static void Type(string text)
         {
             inputString += text;
@@ -38,7 +32,7 @@ namespace UnityEngine
             tapped.Add(key);
             down.Add(key);
             // As in the engine, Backspace and Return also give "\b" and "\n" in inputString.
-            if (key == KeyCode.Backspace || key == KeyCode.Return || key == KeyCode.KeypadEnter)
+            if (key == KeyCode.Backspace || key == KeyCode.Return)
             {
                 inputString += key == KeyCode.Backspace ? "\b" : "\n";
             }
@@ -50,9 +44,9 @@ namespace UnityEngine
             {
                 down.Add(key);
             }
-            else if (!pressed && held.Remove(key))
+            else if (!pressed)
             {
-                up.Add(key);
+                held.Remove(key);
             }
         }
 
@@ -60,8 +54,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             down.Clear();
-            up.Clear();
-            up.UnionWith(tapped);
             tapped.Clear();
             inputString = "";
         }
@@ -69,7 +61,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             EndFrame();
-            up.Clear();
             held.Clear();
             mousePosition = default(Vector3);
         }

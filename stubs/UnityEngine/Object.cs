@@ -20,11 +20,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return id;
-        }
-
         public override string ToString()
         {
             return Alive(this) ? name + " (" + GetType().FullName + ")" : "null";
@@ -82,11 +77,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject;
-            if (ReferenceEquals(go, null) && target is Component)
-            {
-                go = ((Component)target).gameObject;
-            }
+            GameObject go = GameObjectOf(target);
             if (Alive(go))
             {
                 go.transform.root.gameObject.keepOnLoad = true;
@@ -114,11 +105,6 @@ namespace UnityEngine
             return (T[])FindObjectsOfType(typeof(T));
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, false, default(Vector3), default(Quaternion));
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Clone(original, true, position, rotation);
@@ -133,11 +119,7 @@ namespace UnityEngine
         // its messages only after every serialized field has been copied.
         static Object Clone(Object original, bool place, Vector3 position, Quaternion rotation)
         {
-            GameObject source = original as GameObject;
-            if (ReferenceEquals(source, null) && original is Component)
-            {
-                source = ((Component)original).gameObject;
-            }
+            GameObject source = GameObjectOf(original);
             if (ReferenceEquals(source, null))
             {
                 Object copy = (Object)original.MemberwiseClone();
@@ -162,6 +144,13 @@ namespace UnityEngine
                 }
             });
             return original is GameObject ? root : map[original];
+        }
+
+        // The object itself, or the object a component is on; null for anything else.
+        static GameObject GameObjectOf(Object obj)
+        {
+            var component = obj as Component;
+            return ReferenceEquals(component, null) ? obj as GameObject : component.gameObject;
         }
 
         static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)

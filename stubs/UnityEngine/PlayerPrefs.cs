@@ -34,23 +34,12 @@ namespace UnityEngine
             return values.TryGetValue(key, out value) && value is float ? (float)value : defaultValue;
         }
 
-        public static string GetString(string key, string defaultValue = "")
-        {
-            object value;
-            return values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
-        }
-
         public static void SetInt(string key, int value)
         {
             values[key] = value;
         }
 
         public static void SetFloat(string key, float value)
-        {
-            values[key] = value;
-        }
-
-        public static void SetString(string key, string value)
         {
             values[key] = value;
         }
@@ -63,11 +52,6 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
         }
 
         public static void Save()

@@ -18,41 +18,26 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Named properties: colors ("_Color" is <see cref="color"/>), textures and texture offsets.
+    /// Named colors ("_Color" is <see cref="color"/>). Nothing draws, so textures and texture offsets are not kept.
     /// </summary>
     public class Material : Object
     {
-        private Shader m_Shader;
         private Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-        private Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
-        private Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
 
         public Material(Shader shader)
         {
-            m_Shader = shader;
         }
 
         public Material(Material source)
         {
             name = source.name;
-            m_Shader = source.m_Shader;
             m_Colors = new Dictionary<string, Color>(source.m_Colors);
-            m_Textures = new Dictionary<string, Texture>(source.m_Textures);
-            m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
         }
-
-        public Shader shader { get { return m_Shader; } }
 
         public Color color
         {
             get { return GetColor("_Color"); }
             set { SetColor("_Color", value); }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
         }
 
         /// <summary>
@@ -69,71 +54,42 @@ namespace UnityEngine
             m_Colors[propertyName] = color;
         }
 
-        public Texture GetTexture(string propertyName)
+        public void SetTexture(string propertyName, Texture2D texture)
         {
-            Texture value;
-            return m_Textures.TryGetValue(propertyName, out value) ? value : null;
-        }
-
-        public void SetTexture(string propertyName, Texture texture)
-        {
-            m_Textures[propertyName] = texture;
-        }
-
-        public Vector2 GetTextureOffset(string propertyName)
-        {
-            Vector2 value;
-            return m_Offsets.TryGetValue(propertyName, out value) ? value : Vector2.zero;
         }
 
         public void SetTextureOffset(string propertyName, Vector2 offset)
         {
-            m_Offsets[propertyName] = offset;
         }
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
-    public sealed class Texture2D : Texture
+    /// <summary>
+    /// A named placeholder: no pixels, no size.
+    /// </summary>
+    public sealed class Texture2D : Object
     {
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
     }
 
+    /// <summary>
+    /// Its texture only (nothing reads a sprite's rect or pivot).
+    /// </summary>
     public sealed class Sprite : Object
     {
         private Texture2D m_Texture;
-        private Rect m_Rect;
-        private Vector2 m_Pivot;
 
         private Sprite()
         {
         }
 
         public Texture2D texture { get { return m_Texture; } }
-        public Rect rect { get { return m_Rect; } }
 
-        /// <summary>
-        /// The pivot in pixels from the rect's corner.
-        /// </summary>
-        public Vector2 pivot { get { return m_Pivot; } }
-
-        /// <summary>
-        /// <paramref name="pivot"/> is relative to the rect, (0.5, 0.5) being its centre.
-        /// </summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite sprite = new Sprite();
             sprite.m_Texture = texture;
-            sprite.m_Rect = rect;
-            sprite.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             return sprite;
         }
     }
@@ -147,17 +103,8 @@ namespace UnityEngine
         [SerializeField]
         private Material m_Material;
 
-        [SerializeField]
-        private bool m_Enabled = true;
-
         [System.NonSerialized]
         private Material m_Instance;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         public Material sharedMaterial
         {
@@ -213,7 +160,7 @@ namespace UnityEngine
             {
                 foreach (Camera camera in (Camera[])FindObjectsOfType(typeof(Camera)))
                 {
-                    if (camera.CompareTag("MainCamera"))
+                    if (camera.tag == "MainCamera")
                     {
                         return camera;
                     }
@@ -228,22 +175,8 @@ namespace UnityEngine
         }
     }
 
-    public class Collider : Component
+    public class BoxCollider : Component
     {
-        [SerializeField]
-        private bool m_Enabled = true;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
-    }
-
-    public class BoxCollider : Collider
-    {
-        public Vector3 center;
-        public Vector3 size = Vector3.one;
     }
 
     public static class Gizmos

@@ -8,22 +8,12 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        readonly byte[] data;
-
-        internal TextAsset(byte[] data)
+        internal TextAsset(string text)
         {
-            this.data = data;
+            this.text = text;
         }
 
-        public byte[] bytes
-        {
-            get { return data; }
-        }
-
-        public string text
-        {
-            get { return new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF'); }
-        }
+        public string text { get; }
     }
 
     public static class Resources
@@ -72,49 +62,22 @@ namespace UnityEngine
                     string file = Path.Combine(folder, path + extension);
                     if (File.Exists(file))
                     {
-                        return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+                        string text = new UTF8Encoding(false).GetString(File.ReadAllBytes(file)).TrimStart('\uFEFF');
+                        return new TextAsset(text) { name = Path.GetFileName(path) };
                     }
                 }
                 foreach (string extension in imageTypes)
                 {
-                    string file = Path.Combine(folder, path + extension);
-                    if (File.Exists(file))
+                    if (File.Exists(Path.Combine(folder, path + extension)))
                     {
-                        int width, height;
-                        ImageSize(File.ReadAllBytes(file), out width, out height);
-                        var texture = new Texture2D(width, height);
-                        texture.name = Path.GetFileName(path);
-                        Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, width, height), new Vector2(0.5f, 0.5f));
+                        var texture = new Texture2D(1, 1) { name = Path.GetFileName(path) };
+                        Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
                         sprite.name = texture.name;
                         return sprite;
                     }
                 }
             }
             return null;
-        }
-
-        // Width and height from a PNG's IHDR or a JPEG's start-of-frame header; no decoding.
-        static void ImageSize(byte[] data, out int width, out int height)
-        {
-            width = height = 1;
-            if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P')
-            {
-                width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-                height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-                return;
-            }
-            int i = 2;
-            while (i + 9 < data.Length && data[i] == 0xFF)
-            {
-                int marker = data[i + 1];
-                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                {
-                    height = (data[i + 5] << 8) | data[i + 6];
-                    width = (data[i + 7] << 8) | data[i + 8];
-                    return;
-                }
-                i += 2 + ((data[i + 2] << 8) | data[i + 3]);
-            }
         }
     }
 }

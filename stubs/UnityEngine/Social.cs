@@ -15,8 +15,6 @@ namespace UnityEngine.SocialPlatforms
         ILocalUser localUser { get; }
         void ReportScore(long score, string board, Action<bool> callback);
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
-        void ShowAchievementsUI();
-        void ShowLeaderboardUI();
     }
 
     /// <summary>
@@ -50,14 +48,6 @@ namespace UnityEngine.SocialPlatforms
                 callback(false);
             }
         }
-
-        public void ShowAchievementsUI()
-        {
-        }
-
-        public void ShowLeaderboardUI()
-        {
-        }
     }
 }
 
@@ -80,16 +70,6 @@ namespace UnityEngine
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             Active.ReportProgress(achievementID, progress, callback);
-        }
-
-        public static void ShowAchievementsUI()
-        {
-            Active.ShowAchievementsUI();
-        }
-
-        public static void ShowLeaderboardUI()
-        {
-            Active.ShowLeaderboardUI();
         }
     }
 }

@@ -39,20 +39,19 @@ namespace UnityEngine
 
         public Quaternion rotation
         {
-            get { return parentT is null ? localRot : Mul(parentT.rotation, localRot); }
-            set { localRot = parentT is null ? value : Mul(Inverse(parentT.rotation), value); }
+            get { return parentT is null ? localRot : parentT.rotation * localRot; }
+            set { localRot = parentT is null ? value : Inverse(parentT.rotation) * value; }
         }
 
         public Vector3 eulerAngles
         {
             get { return ToEuler(rotation); }
-            set { rotation = FromEuler(value); }
+            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 localEulerAngles
         {
             get { return ToEuler(localRot); }
-            set { localRot = FromEuler(value); }
         }
 
         public Transform parent
@@ -64,11 +63,6 @@ namespace UnityEngine
         public Transform root
         {
             get { return parentT is null ? this : parentT.root; }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
         }
 
         public Transform GetChild(int index)
@@ -130,11 +124,6 @@ namespace UnityEngine
             return current;
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentT is null ? 0 : parentT.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (parentT is null)
@@ -146,22 +135,9 @@ namespace UnityEngine
             siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), this);
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
         public void Rotate(Vector3 axis, float angle)
         {
-            float length = (float)Math.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z);
-            double half = angle * Math.PI / 360.0;
-            float s = length > 0f ? (float)Math.Sin(half) / length : 0f;
-            localRot = Mul(localRot, new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half)));
+            localRot = localRot * Quaternion.AngleAxis(angle, axis);
         }
 
         public IEnumerator GetEnumerator()
@@ -228,15 +204,6 @@ namespace UnityEngine
             destroyed = true;
         }
 
-        static Quaternion Mul(Quaternion a, Quaternion b)
-        {
-            return new Quaternion(
-                a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-                a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-                a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-                a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-        }
-
         static Quaternion Inverse(Quaternion q)
         {
             float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
@@ -254,16 +221,7 @@ namespace UnityEngine
                 v.z + q.w * tz + (q.x * ty - q.y * tx));
         }
 
-        // Unity's Euler order: z, then x, then y (q = qy * qx * qz).
-        static Quaternion FromEuler(Vector3 e)
-        {
-            double k = Math.PI / 360.0;
-            float sx = (float)Math.Sin(e.x * k), cx = (float)Math.Cos(e.x * k);
-            float sy = (float)Math.Sin(e.y * k), cy = (float)Math.Cos(e.y * k);
-            float sz = (float)Math.Sin(e.z * k), cz = (float)Math.Cos(e.z * k);
-            return Mul(Mul(new Quaternion(0f, sy, 0f, cy), new Quaternion(sx, 0f, 0f, cx)), new Quaternion(0f, 0f, sz, cz));
-        }
-
+        // The inverse of Quaternion.Euler, each angle in [0, 360).
         static Vector3 ToEuler(Quaternion q)
         {
             double sinX = 2.0 * (q.w * q.x - q.y * q.z);
@@ -294,7 +252,6 @@ namespace UnityEngine
     {
         public enum Edge
         {
-            Left = 0,
             Right = 1,
             Top = 2,
             Bottom = 3

@@ -7,8 +7,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     /// <summary>
     /// A call wired in the Inspector: a method of a target object, by name, with no argument or one object argument.
     /// </summary>
@@ -22,32 +20,13 @@ namespace UnityEngine.Events
     }
 
     /// <summary>
-    /// Persistent calls (serialized, so a clone's calls point into the clone) run first, then the listeners added
-    /// at run time (not serialized: a clone starts without them).
+    /// The calls wired in the Inspector (serialized, so a clone's calls point into the clone).
     /// </summary>
     [Serializable]
     public class UnityEvent
     {
         [SerializeField]
         private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-
-        [NonSerialized]
-        private List<UnityAction> m_Calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call)
-        {
-            Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            Calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            Calls.Clear();
-        }
 
         /// <summary>
         /// What the Inspector does: on a component the method (public or not) is called directly; on a
@@ -68,22 +47,6 @@ namespace UnityEngine.Events
             foreach (PersistentCall call in m_PersistentCalls.ToArray())
             {
                 InvokePersistent(call);
-            }
-            foreach (UnityAction call in Calls.ToArray())
-            {
-                call();
-            }
-        }
-
-        private List<UnityAction> Calls
-        {
-            get
-            {
-                if (m_Calls == null)
-                {
-                    m_Calls = new List<UnityAction>();
-                }
-                return m_Calls;
             }
         }
 
@@ -180,39 +143,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Selectable : UIBehaviour
-    {
-        [SerializeField]
-        private bool m_Interactable = true;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
-        /// <summary>
-        /// False when switched off here or by an enabled CanvasGroup on this object or a parent.
-        /// </summary>
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable)
-            {
-                return false;
-            }
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled && !group.interactable)
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
-    }
-
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : UIBehaviour, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -222,10 +153,33 @@ namespace UnityEngine.UI
         [SerializeField]
         private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
+        /// <summary>
+        /// Nothing switches a button off itself; only a CanvasGroup can (<see cref="IsInteractable"/>).
+        /// </summary>
+        public bool interactable
+        {
+            get { return true; }
+        }
+
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
+        }
+
+        /// <summary>
+        /// False when an enabled CanvasGroup on this object or a parent is not interactable.
+        /// </summary>
+        public virtual bool IsInteractable()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && !group.interactable)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>
@@ -241,25 +195,21 @@ namespace UnityEngine.UI
     }
 
     /// <summary>
-    /// Dragging moves the content by the pointer's delta along the enabled axes; the content is kept covering
-    /// its parent's rect (where the engine's elastic movement settles), while dragging and every frame.
+    /// Dragging moves the content by the pointer's delta (along y, and along x unless <see cref="horizontal"/> is off);
+    /// the content is kept covering its parent's rect (where the engine's elastic movement settles), while dragging
+    /// and every frame.
     /// </summary>
-    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class ScrollRect : UIBehaviour, IDragHandler
     {
         [SerializeField]
         private RectTransform m_Content;
 
         public bool horizontal = true;
-        public bool vertical = true;
 
         public RectTransform content
         {
             get { return m_Content; }
             set { m_Content = value; }
-        }
-
-        public virtual void OnBeginDrag(PointerEventData eventData)
-        {
         }
 
         public virtual void OnDrag(PointerEventData eventData)
@@ -268,12 +218,8 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            m_Content.anchoredPosition += new Vector2(horizontal ? eventData.delta.x : 0f, vertical ? eventData.delta.y : 0f);
+            m_Content.anchoredPosition += new Vector2(horizontal ? eventData.delta.x : 0f, eventData.delta.y);
             KeepInView();
-        }
-
-        public virtual void OnEndDrag(PointerEventData eventData)
-        {
         }
 
         protected virtual void LateUpdate()
@@ -296,7 +242,7 @@ namespace UnityEngine.UI
             Vector3 p = m_Content.localPosition;
             m_Content.anchoredPosition += new Vector2(
                 horizontal ? Offset(p.x + c.xMin, p.x + c.xMax, v.xMin, v.xMax, m_Content.pivot.x) : 0f,
-                vertical ? Offset(p.y + c.yMin, p.y + c.yMax, v.yMin, v.yMax, m_Content.pivot.y) : 0f);
+                Offset(p.y + c.yMin, p.y + c.yMax, v.yMin, v.yMax, m_Content.pivot.y));
         }
 
         // Content smaller than the view is treated as view-sized around its pivot, so it cannot move.

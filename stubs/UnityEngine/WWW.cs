@@ -20,7 +20,7 @@ namespace UnityEngine
     public class WWW
     {
         static readonly HttpClient client = new HttpClient();
-        readonly Task<string[]> request;
+        readonly Task request;
 
         public WWW(string url, WWWForm form)
         {
@@ -32,36 +32,22 @@ namespace UnityEngine
             get { return request.IsCompleted; }
         }
 
-        // Null on success; the status line or the failure otherwise.
-        public string error
-        {
-            get { return isDone ? request.Result[1] : null; }
-        }
-
-        public string text
-        {
-            get { return isDone ? request.Result[0] : ""; }
-        }
-
         public static string EscapeURL(string s)
         {
             return WebUtility.UrlEncode(s);
         }
 
-        static async Task<string[]> Post(string url, HttpContent content)
+        // Done once the whole answer has arrived (PostAsync buffers it) or the request failed; nothing reads the answer.
+        static async Task Post(string url, HttpContent content)
         {
             try
             {
-                using (HttpResponseMessage response = await client.PostAsync(url, content))
+                using (await client.PostAsync(url, content))
                 {
-                    string body = await response.Content.ReadAsStringAsync();
-                    string error = response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase;
-                    return new[] { body, error };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new[] { "", e.Message };
             }
         }
     }

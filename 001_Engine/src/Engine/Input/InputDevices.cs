@@ -1,4 +1,6 @@
 using Engine.Input.Devices;
+using Engine.Input.Devices.Mechanisms;
+using UnityEngine;
 
 namespace Engine.Input
 {
@@ -7,11 +9,22 @@ namespace Engine.Input
     /// </summary>
     public static class InputDevices
     {
-        private static readonly IKeyboard s_keyboard = new KeyboardDevice();
+        public static readonly IKeyboard Keyboard = new RawKeyboard();
 
-        public static IKeyboard Keyboard
+        /// <summary>
+        /// The engine's keyboard as it stands this frame.
+        /// </summary>
+        private class RawKeyboard : IKeyboard
         {
-            get { return s_keyboard; }
+            public string inputString
+            {
+                get { return UnityEngine.Input.inputString; }
+            }
+
+            public IInputButton Key(KeyCode key)
+            {
+                return new Button(() => UnityEngine.Input.GetKey(key), () => UnityEngine.Input.GetKeyDown(key));
+            }
         }
     }
 }

@@ -21,31 +21,15 @@ namespace Engine.Input.Devices
     public enum Buttons
     {
         FaceDown,
-        FaceRight,
-        FaceLeft,
-        FaceUp,
-        LeftShoulder,
-        RightShoulder,
-        LeftStick,
-        RightStick,
-        Select,
-        Start,
-        DPadUp,
-        DPadDown,
-        DPadLeft,
-        DPadRight,
     }
 
     public enum Axis1D
     {
         LeftTrigger,
-        RightTrigger,
     }
 
     public enum Axis2D
     {
         LeftStick,
-        RightStick,
-        DPad,
     }
 }

@@ -9,29 +9,9 @@ namespace Engine.Input.Devices.XBox360
 
     public enum Button
     {
-        A,
-        B,
-        X,
-        Y,
-        LeftBumper,
-        RightBumper,
-        LeftStick,
-        RightStick,
-        Back,
-        Start,
-        DPadUp,
-        DPadDown,
-        DPadLeft,
-        DPadRight,
     }
 
     public enum Axis
     {
-        LeftStickX,
-        LeftStickY,
-        RightStickX,
-        RightStickY,
-        LeftTrigger,
-        RightTrigger,
     }
 }
