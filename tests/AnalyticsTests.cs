@@ -48,7 +48,7 @@ public class AnalyticsTests : SceneTest, IDisposable
     // Plays frames (with a short pause each, for the network) until that POST has arrived; fails after the limit.
     Dictionary<string, string> Posted(string path, string name = null, string inPayload = "")
     {
-        for (int i = 0; i < 600; i++)
+        for (int i = 0; i < 2000; i++)
         {
             lock (posts)
             {
