@@ -229,6 +229,29 @@ public class OnlineDuelTests : SceneTest
         Assert.False(PhotonNetwork.inRoom);
     }
 
+    [Theory]
+    [InlineData("connection lost"), InlineData("exit")]
+    public void LeavingAMatchWithARival_TheNextOnlineDuelFindsTheRivalAgain(string way)
+    {
+        Start(("MATCHES_PLAYED", 2));
+        Do(Online, "wait 1");
+        var rival = new Rival(PhotonTestServer.AddRemotePlayer(), false);
+        Until(rival, "Rival is\\nBETTING");
+        if (way == "exit") Do("click PreGame(Clone)/Betting/Exit", "wait 0.5");
+        else
+        {
+            Do("click PreGame(Clone)/Betting/Go");
+            rival.Read();
+            rival.Ready();
+            Until(rival, "3DPlayArea/HandA/Slot5/Card(Clone): ");
+            PhotonTestServer.DropConnection();
+            Assert.Contains("MainMenu(Clone)/Textbox/Text: CONNECTION LOST", Do("wait 0.5", "screen"));
+        }
+        Assert.False(PhotonNetwork.inRoom);
+        Do(Online);
+        Until(rival, "Rival is\\nBETTING", 2);   // the rival's room is still open and is joined again
+    }
+
     [Fact]
     public void JoiningTheRivalsRoom_TheRivalIsServerAndPicksTheSeed()
     {

@@ -219,6 +219,7 @@ public class FlowController : MonoBehaviour, MainMenuListener, MatchControllerLi
         _destroyCurrent.SafeInvoke();
         _destroyCurrent = null;
         ShowMainMenu("CONNECTION LOST");
+        _lastUsedNetworkProxy.OnExit();
     }
 
     /// <summary>
@@ -248,6 +249,7 @@ public class FlowController : MonoBehaviour, MainMenuListener, MatchControllerLi
         _destroyCurrent.SafeInvoke();
         _destroyCurrent = null;
         ShowMainMenu( null );
+        _lastUsedNetworkProxy.OnExit();
     }
 
     //MatchControllerListener
