@@ -96,14 +96,21 @@ public class OnlineDuelTests : SceneTest
         return events;
     }
 
-    /// <summary>A rival joins the room the game waits in, readies first, and a whole match plays to the results.</summary>
-    Rival PlayToResults()
+    /// <summary>An online search that a rival joins: returns once the pre-game shows the rival betting.</summary>
+    Rival RivalJoins()
     {
-        UnityEngine.Random.InitState(7);
         Start(("MATCHES_PLAYED", 2));
         Do(Online, "wait 1");
         var rival = new Rival(PhotonTestServer.AddRemotePlayer(), false);
         Until(rival, "Rival is\\nBETTING");
+        return rival;
+    }
+
+    /// <summary>A rival joins the room the game waits in, readies first, and a whole match plays to the results.</summary>
+    Rival PlayToResults()
+    {
+        UnityEngine.Random.InitState(7);
+        Rival rival = RivalJoins();
         Assert.Equal(0, Assert.IsType<Msg.FoundOpponentData>(rival.Got[0]).numWins);
         rival.Send(new Msg.FoundOpponentData { numWins = 7 });
         rival.Ready();
@@ -214,10 +221,7 @@ public class OnlineDuelTests : SceneTest
     [Fact]
     public void RivalLeavesDuringTheMatch_BackToMenuWithStakeRefunded()
     {
-        Start(("MATCHES_PLAYED", 2));
-        Do(Online, "wait 1");
-        var rival = new Rival(PhotonTestServer.AddRemotePlayer(), false);
-        Until(rival, "Rival is\\nBETTING");
+        Rival rival = RivalJoins();
         Do("click PreGame(Clone)/Betting/Go");
         rival.Read();
         rival.Ready();
@@ -233,10 +237,7 @@ public class OnlineDuelTests : SceneTest
     [InlineData("connection lost"), InlineData("exit")]
     public void LeavingAMatchWithARival_TheNextOnlineDuelFindsTheRivalAgain(string way)
     {
-        Start(("MATCHES_PLAYED", 2));
-        Do(Online, "wait 1");
-        var rival = new Rival(PhotonTestServer.AddRemotePlayer(), false);
-        Until(rival, "Rival is\\nBETTING");
+        Rival rival = RivalJoins();
         if (way == "exit") Do("click PreGame(Clone)/Betting/Exit", "wait 0.5");
         else
         {
