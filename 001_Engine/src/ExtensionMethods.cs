@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Small helpers used across the game as extension methods.
 /// </summary>
-public static class GapExtensions
+public static class ExtensionMethods
 {
     /// <summary>
     /// Invokes the action unless it is null.
