@@ -213,7 +213,7 @@ public class AnalyticsTests : SceneTest, IDisposable
     {
         var scale = new LinearToExponentialScale(9, 5, 10, 1000);
         int[] mapped = new[] { 0, 3.2, 4.9, 150, 999, 1000, 5000 }.Select(scale.getScalePointValueForDataValue).ToArray();
-        Assert.Equal(new[] { 0, 4, 5, 100, 316, 1000, 10 }, mapped);
+        Assert.Equal(new[] { 0, 4, 5, 100, 316, 1000, 1000 }, mapped);
         Assert.ThrowsAny<Exception>(() => new LinearToExponentialScale(4, 5, 10, 1000));
     }
 

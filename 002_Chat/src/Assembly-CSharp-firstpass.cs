@@ -752,8 +752,8 @@ public class LinearToExponentialScale
 		double logStart = Math.Log10(startOfScale);
 		double logMax = Math.Log10(scaleMax);
 		double step = (logMax - Math.Log10(startOfScale)) / (nDataPoints * 1f);
-		double dataPoint = 0.0;
-		// Values above scaleMax fall to data point 0, which returns startOfScale.
+		// Values above scaleMax take the last data point, which returns scaleMax.
+		double dataPoint = nDataPoints;
 		if (dataValue <= (double)scaleMax)
 		{
 			double logValue = Math.Log10(dataValue);
