@@ -26,8 +26,11 @@ public class ComponentTests : FreshEngineTest
         var dust = new GameObject("Dust", typeof(ParticleSystem)).AddComponent<ParticleQuality>();
         Text fps = new GameObject("Fps").AddComponent<Text>();
         fps.gameObject.AddComponent<FpsCounter>();
-        EngineHost.Frame(0.125f); EngineHost.Frame(0.125f); EngineHost.Frame(0.125f);
-        Assert.Equal("8 FPS", fps.text);
+        for (int i = 0; i < 6; i++)
+        {
+            EngineHost.Frame(0.125f);
+        }
+        Assert.Equal("8 FPS", fps.text); // the second window counts its frames over its own time
         Assert.True(Application.targetFrameRate == 30 && QualitySettings.GetQualityLevel() == 1 && fx.activeSelf);
 
         quality.Particles = quality.Shadows = quality.Scene3D = false;
@@ -109,6 +112,10 @@ public class ComponentTests : FreshEngineTest
 
         Transform cam = new GameObject("Cam").transform;
         Transform follow = new GameObject("Follow").transform;
+        Transform rig = new GameObject("Rig").transform;
+        rig.rotation = Quaternion.Euler(0, 90, 0);
+        follow.SetParent(rig); // the camera takes the follow's world rotation
+        follow.localRotation = Quaternion.Euler(10, 0, 0);
         follow.position = new Vector3(5, 0, 0);
         cam.position = new Vector3(1, 2, 3);
         var snapshots = new GameObject("Snaps").AddComponent<CameraPositionSnapShot>();
@@ -118,7 +125,7 @@ public class ComponentTests : FreshEngineTest
         snapshots.SetCameraPosition(1);
         Assert.Equal(new Vector3(1, 2, 3), cam.position);
         snapshots.SetCameraPosition(0);
-        Assert.Equal(follow.position, cam.position);
+        Assert.True(follow.position == cam.position && follow.rotation == cam.rotation);
 
         var blender = new GameObject("Face").AddComponent<BlendShapeBlender>();
         blender.Renderer = blender.gameObject.AddComponent<SkinnedMeshRenderer>();
@@ -258,8 +265,10 @@ public class InspectorButtonTests : SceneTest
     public void HopperClockAndCardAnimDebug()
     {
         Start(("MATCHES_PLAYED", 1));
-        Do("click DailyReward/Panel/Claim", "send 3DPlayArea/PlayerHopper Test", "wait 2");
+        Set(GameObject.Find("3DPlayArea/PlayerHopper").GetComponent<Hopper>(), "startDelay", 1f);
+        Do("click DailyReward/Panel/Claim", "send 3DPlayArea/PlayerHopper Test", "wait 3");
         Assert.Contains("click  3DPlayArea/PlayerHopper/Slot1/Card(Clone)", Screen());
+        Assert.Equal(GameObject.Find("3DPlayArea/PlayerHopper/Slot1").transform.position, GameObject.Find("3DPlayArea/PlayerHopper/Slot1/Card(Clone)").transform.position);
 
         Do("send 3DClock DoRoundSequence", "wait 11");
         Assert.True(Off("3DClock/HourHand", 240) < 1 && Off("3DClock/MinuteHand", 0) < 1);

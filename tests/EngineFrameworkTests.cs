@@ -25,7 +25,7 @@ public class EngineFrameworkTests : FreshEngineTest
     }
 
     [Fact]
-    public void SceneStreamer_LoadsAfterPostLoadFrames_RepeatCompletesAtOnce_ReloadsAndUnloads()
+    public void SceneStreamer_LoadsAfterPostLoadFrames_RepeatCompletesAtOnce_ReloadsAndUnloads_SkipsAMissingScene()
     {
         Register("Level", "Rock");
         Register("Extra", "Tree");
@@ -35,9 +35,10 @@ public class EngineFrameworkTests : FreshEngineTest
         {
             Scene level = null, again = null, extra = null;
             SceneStreamer streamer = SceneStreamer.Instance;
+            SceneStreamer.Load("Missing", s => log.Add("missing")); // not in the build: dropped
             SceneStreamer.Load("Level", s => level = s);
             streamer.LoadScene("Level", s => again = s); // queued behind the first
-            while (GameObject.Find("Rock") == null)
+            for (int i = 0; i < 10 && GameObject.Find("Rock") == null; i++)
             {
                 EngineHost.Frame();
             }
@@ -48,13 +49,14 @@ public class EngineFrameworkTests : FreshEngineTest
             EngineHost.Frame();
             Assert.True(again == level && builds == 1);
 
+            Time.fixedDeltaTime = 0.05f;
             streamer.LoadScene("Extra", s => extra = s, false, true);
-            Assert.True(GameObject.Find("Tree") != null && GameObject.Find("Rock") != null);
+            Assert.True(GameObject.Find("Tree") != null && GameObject.Find("Rock") != null && Time.fixedDeltaTime == 0.05f);
             EngineHost.Run(0.2f);
             Assert.Same(extra, streamer.GetLoadedScene("Extra"));
 
             streamer.LoadScene("Level", s => again = s, true, true); // the old copy goes first
-            Assert.Equal("unloaded Level", log[2]);
+            Assert.Equal("unloaded Level", log[3]);
             EngineHost.Run(0.3f);
             Assert.True(level == null && again != null && builds == 3);
 
@@ -63,7 +65,7 @@ public class EngineFrameworkTests : FreshEngineTest
             EngineHost.Frame();
             Assert.True(extra == null && again == null && GameObject.Find("Tree") == null && GameObject.Find("Rock") == null);
             Assert.False(streamer.IsSceneLoaded("Extra") || streamer.IsSceneLoaded("Level"));
-            Assert.Equal(new[] { "loaded Level", "loaded Extra", "unloaded Level", "loaded Level", "unloaded Extra", "unloaded Level" }, log);
+            Assert.Equal(new[] { "loaded Level", "loaded Level", "loaded Extra", "unloaded Level", "loaded Level", "unloaded Extra", "unloaded Level" }, log);
         }
         finally
         {

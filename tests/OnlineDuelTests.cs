@@ -147,17 +147,60 @@ public class OnlineDuelTests : SceneTest
         AssertAiDuel();
     }
 
-    [Fact]
-    public void ExitWhileSearching_CancelsTheSearchAndReturnsToTheMenu()
+    [Theory]
+    [InlineData("2"), InlineData("9.95")]   // the last frame of the wait for a rival
+    public void ExitWhileSearching_CancelsTheSearchAndReturnsToTheMenu(string wait)
     {
         Start(("MATCHES_PLAYED", 2));
         Events events = Analytics();
-        Do(Online, "wait 2", "click PreGame(Clone)/Betting/Exit", "wait 0.5");
+        Do(Online, "wait " + wait, "click PreGame(Clone)/Betting/Exit", "wait 0.5");
         Assert.Contains("Matchmaking_Cancelled", events.Sent);
+        Assert.DoesNotContain("unity_exception", events.Sent);
         Assert.False(PhotonNetwork.inRoom);
         Do("wait 12");
         Assert.Contains("MainMenu(Clone)/Menu/OnlineDuel\n", Screen());
         Assert.DoesNotContain("PreGame", Screen());
+    }
+
+    [Fact]
+    public void ExitWhileJoiningTheRivalsRoom_CancelsTheSearch()
+    {
+        Start(("MATCHES_PLAYED", 2));
+        var rival = new Rival(PhotonTestServer.CreateRemoteRoom(), true);
+        Do(Online, "click PreGame(Clone)/Betting/Exit", "wait 0.5");   // the join is on its way
+        Assert.Contains("MainMenu(Clone)/Menu/OnlineDuel\n", Screen());
+        Assert.False(PhotonNetwork.inRoom);
+        rival.Read();
+        Assert.Empty(rival.Got);
+    }
+
+    [Fact]
+    public void ProxyExitedWhileItsJoinIsPending_LeavesTheRoomItJoins()
+    {
+        Start(("MATCHES_PLAYED", 2));
+        Events events = Analytics();
+        PhotonTestServer.CreateRemoteRoom();
+        var proxy = new PhotonMultiplayerProxy();
+        proxy.Initialize(null);
+        Do("wait 0.03");   // in the lobby: the join is on its way
+        proxy.OnExit();
+        Do("wait 0.2");
+        Assert.False(PhotonNetwork.inRoom);
+        Assert.DoesNotContain("unity_exception", events.Sent);
+    }
+
+    [Fact]
+    public void EventListener_OutlivesASceneLoad_AndLetsGoOfPhotonWhenDestroyed()
+    {
+        RivalJoins();
+        UnityEngine.EngineHost.RegisterScene("Saloon", () => { });
+        UnityEngine.Application.LoadLevel("Saloon");
+        Do("wait 0.1");
+        UnityEngine.GameObject listener = UnityEngine.GameObject.Find("PhotonEventListener");
+        Assert.NotNull(listener);
+        UnityEngine.Object.Destroy(listener);
+        Do("wait 0.1");
+        Assert.Null(PhotonNetwork.OnEventCall);
     }
 
     [Fact]
@@ -183,10 +226,19 @@ public class OnlineDuelTests : SceneTest
     }
 
     [Theory]
-    [InlineData("we decline"), InlineData("rival declines"), InlineData("rival cancels"), InlineData("rival leaves")]
+    [InlineData("we decline"), InlineData("rival declines"), InlineData("rival cancels"), InlineData("rival leaves"), InlineData("we continue")]
     public void RematchEndings_AndRivalLeavingTheResults(string ending)
     {
         Rival rival = PlayToResults();
+        if (ending == "we continue")   // as the rival's request is on its way
+        {
+            Events events = Analytics();
+            rival.Send(new Msg.RematchMessage { signal = Signal.Request });
+            Do("click Results/Winnings/Continue", "wait 0.5");
+            Assert.Contains("MainMenu(Clone)/Menu/OnlineDuel\n", Screen());
+            Assert.DoesNotContain("unity_exception", events.Sent);
+            return;
+        }
         if (ending == "rival leaves")
         {
             PhotonTestServer.RemoveRemotePlayer(rival.Player);
@@ -226,6 +278,8 @@ public class OnlineDuelTests : SceneTest
         rival.Read();
         rival.Ready();
         Assert.Contains("HUD/Gold: 19 Gold", Until(rival, "3DPlayArea/HandA/Slot5/Card(Clone): "));
+        UnityEngine.EngineHost.Focus(false);   // the player switches to another app and back
+        UnityEngine.EngineHost.Focus(true);
         PhotonTestServer.RemoveRemotePlayer(rival.Player);
         string screen = Do("wait 0.5", "screen");
         Assert.Contains("MainMenu(Clone)/Textbox/Text: OPPONENT DISCONNECTED", screen);

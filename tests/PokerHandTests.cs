@@ -27,7 +27,7 @@ public class PokerHandTests : FreshEngineTest
     {
         var ph = new PokerHand(Cards(hand));
         Assert.Equal(rank, ph.Rank);
-        Assert.Equal(scoring, ph.ScoringCards.Distinct().Count());
+        Assert.Equal(scoring, ph.ScoringCards.Count);
     }
 
     [Fact]

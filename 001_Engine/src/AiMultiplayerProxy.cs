@@ -50,7 +50,7 @@ public class AiMultiplayerProxy : NetworkProxy
         var data = new Dictionary<string, object>();
         data.Add("matchmaking_complete", "AI");
 
-        Misara.SendEvent("Matchmaking_AI_End", null);
+        Misara.SendEvent("Matchmaking_AI_End", data);
     }
 
     /// <summary>

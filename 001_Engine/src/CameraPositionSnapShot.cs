@@ -41,17 +41,15 @@ public class CameraPositionSnapShot : MonoBehaviour
     }
 
     /// <summary>
-    /// A set FollowTransform takes priority over the stored pose. Its world position is used
-    /// together with its local rotation. The index must be valid.
+    /// A set FollowTransform takes priority over the stored pose. Its world position and world
+    /// rotation are used. The index must be valid.
     /// </summary>
     public void SetCameraPosition(int positionIndex)
     {
         if (_cameraPositions[positionIndex].FollowTransform)
         {
             _cam.position = _cameraPositions[positionIndex].FollowTransform.position;
-            // This is a local rotation applied as a world rotation, so the two match only when the
-            // follow transform has no rotated parent.
-            _cam.rotation = _cameraPositions[positionIndex].FollowTransform.localRotation;
+            _cam.rotation = _cameraPositions[positionIndex].FollowTransform.rotation;
         }
         else
         {

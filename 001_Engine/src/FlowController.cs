@@ -68,12 +68,12 @@ public class FlowController : MonoBehaviour, MainMenuListener, MatchControllerLi
     private NetworkProxy _lastUsedNetworkProxy;
 
     /// <summary>
-    /// Unity passes true when the app gains focus. The last proxy is therefore exited on regaining
-    /// focus, not on losing it.
+    /// The last proxy is exited when the controller goes, not when the app loses or regains focus,
+    /// so a match survives a switch to another app and back.
     /// </summary>
-    private void OnApplicationFocus(bool pauseStatus)
+    private void OnDestroy()
     {
-        if( pauseStatus && _lastUsedNetworkProxy != null )
+        if( _lastUsedNetworkProxy != null )
         {
             _lastUsedNetworkProxy.OnExit();
         }
@@ -284,12 +284,12 @@ public class FlowController : MonoBehaviour, MainMenuListener, MatchControllerLi
 
     public void OnFailedToFindOpponent()
     {
-        StartCoroutine(StartAIDuelIfNoHumanPlayersAvailable());
+        _playerFindTimeout = StartCoroutine(StartAIDuelIfNoHumanPlayersAvailable());
     }
 
     /// <summary>
-    /// Polls once per frame and ends early only through _playerFound. With a 10 s wait at 60 fps
-    /// that is about 600 frames.
+    /// Polls once per frame and ends early through _playerFound, or when StopPlayerFindTimeoutCoroutine
+    /// stops it. With a 10 s wait at 60 fps that is about 600 frames.
     /// </summary>
     private IEnumerator StartAIDuelIfNoHumanPlayersAvailable()
     {
@@ -313,10 +313,12 @@ public class FlowController : MonoBehaviour, MainMenuListener, MatchControllerLi
     }
 
     private bool _playerFound;
+    private Coroutine _playerFindTimeout;
     public void StopPlayerFindTimeoutCoroutine()
     {
         _playerFound = true;
-        StopCoroutine(StartAIDuelIfNoHumanPlayersAvailable());
+        if (_playerFindTimeout != null)
+            StopCoroutine(_playerFindTimeout);
     }
 
     public void AutoConnectToAI()

@@ -38,9 +38,8 @@ public class FpsCounter : MonoBehaviour
         {
             fps = frameCount / dt;
             frameCount = 0;
-            // Subtracts the window instead of zeroing, so leftover time carries into the next
-            // window. The frames from that leftover are not counted, though.
-            dt -= 1.0f / updateRate;
+            // Zeroed with the frame count, so each window's time matches the frames counted in it.
+            dt = 0f;
         }
 			
 			// The text is written every frame, but the value only changes once per window.

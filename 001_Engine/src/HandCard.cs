@@ -169,7 +169,7 @@ public class HandCard : MonoBehaviour
         if (_boxCol && IsPlayers && IsFaceUp)
         {
             Gizmos.color = Color.yellow;
-            Gizmos.DrawWireCube(t.position + new Vector3(0, 0, 0.02f), _boxCol.transform.localScale);
+            Gizmos.DrawWireCube(transform.position + new Vector3(0, 0, 0.02f), _boxCol.transform.localScale);
         }
     }
 
@@ -276,8 +276,8 @@ public class HandCard : MonoBehaviour
         // Call the clickCallback
         _clickCallback(Card);
 
-        // Start fading
-        StopCoroutine(_cardDownCo);
+        // Start fading; a press released before any Update has no tilt coroutine to stop
+        if (_cardDownCo != null) StopCoroutine(_cardDownCo);
         StartCoroutine(CardRelease());
     }
 
@@ -286,9 +286,8 @@ public class HandCard : MonoBehaviour
     /// </summary>
     public void CardUp()
     {
-        // Same requirement on _cardDownCo as in CardUpBtn.
         if (!_mouseDown) return;
-        StopCoroutine(_cardDownCo);
+        if (_cardDownCo != null) StopCoroutine(_cardDownCo);
         StartCoroutine(CardRelease());
     }
 

@@ -86,9 +86,9 @@ public class Hopper : MonoBehaviour
         cardObject.transform.DOMove(riseDestination, riseDuration).SetDelay(startDelay).SetEase(Ease.InOutQuad);
         cardObject.transform.DOShakeRotation(riseDuration, 20f, 1, 5f).SetDelay(startDelay).SetEase(Ease.InOutQuad);
 
-        // The second move starts after the rise and the hold, e.g. rise 0.5 plus hold 0.25 gives
-        // 0.75 beyond startDelay.
-        float totalDelay = riseDuration + holdDuration;
+        // The second move starts after the start delay, the rise and the hold, e.g. rise 0.5 plus
+        // hold 0.25 gives 0.75 beyond startDelay.
+        float totalDelay = startDelay + riseDuration + holdDuration;
         cardObject.transform.DOMove(cardDestination, toHopperDuration).SetDelay(totalDelay).SetEase(Ease.InOutQuad);
         cardObject.transform.DOShakeRotation(toHopperDuration, 20f, 1, 5f).SetDelay(totalDelay).SetEase(Ease.InOutQuad).OnComplete(() =>
         {
@@ -98,7 +98,7 @@ public class Hopper : MonoBehaviour
 
         // Starts only after both tweens finish, so the shake does not overwrite the settling
         // rotation.
-        StartCoroutine(ResetRot(cardObject.gameObject, startDelay + totalDelay));
+        StartCoroutine(ResetRot(cardObject.gameObject, totalDelay + toHopperDuration));
     }
 
     IEnumerator ResetRot(GameObject cardObject, float delay)

@@ -46,18 +46,23 @@ public class PhotonEventListener : Photon.PunBehaviour
 
     public override void OnJoinedRoom()
     {
-        // The handlers without a null check require a registered proxy.
-        _proxy.OnJoinedRoom();
+        // A room joined after the proxy exited is left again, as OnExit leaves one it is in.
+        if(_proxy != null)
+            _proxy.OnJoinedRoom();
+        else
+            PhotonNetwork.LeaveRoom();
     }
 
 	public override void OnPhotonRandomJoinFailed(object[] codeAndMsg)
 	{
-		_proxy.OnPhotonRandomJoinFailed();
+		if(_proxy != null)
+			_proxy.OnPhotonRandomJoinFailed();
 	}
 
 	public override void OnPhotonPlayerConnected(PhotonPlayer newPlayer)
 	{
-		_proxy.OnPlayerConnected(newPlayer);
+		if(_proxy != null)
+			_proxy.OnPlayerConnected(newPlayer);
 	}
 
 	public override void OnPhotonPlayerDisconnected(PhotonPlayer player)
@@ -68,7 +73,8 @@ public class PhotonEventListener : Photon.PunBehaviour
 
 	public override void OnPhotonCreateRoomFailed(object[] codeAndMsg)
 	{
-		_proxy.OnPhotonCreateRoomFailed();
+		if(_proxy != null)
+			_proxy.OnPhotonCreateRoomFailed();
 	}
 
 	public void SendMessage(GameMessage message)
@@ -83,7 +89,8 @@ public class PhotonEventListener : Photon.PunBehaviour
 		{
 			// The content is expected to be the byte array produced by GameMessage.serialize.
 			byte[] bytes = (byte[])content;
-			_proxy.OnMessageReceived(bytes);
+			if(_proxy != null)
+				_proxy.OnMessageReceived(bytes);
 		}
 		else
 			Debug.LogWarning("Unknown custom event " + eventcode);
@@ -92,6 +99,7 @@ public class PhotonEventListener : Photon.PunBehaviour
     protected void OnDestroy()
     {
         Debug.LogWarning("PhotonEventListener being destroyed");
+        PhotonNetwork.OnEventCall -= OnEvent;
     }
 
 	public void OnExit()

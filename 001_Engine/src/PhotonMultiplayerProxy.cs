@@ -89,6 +89,7 @@ public class PhotonMultiplayerProxy : NetworkProxy
 		if (_eventListener == null)
 		{
 			GameObject eventListenerObj = new GameObject("PhotonEventListener");
+			GameObject.DontDestroyOnLoad(eventListenerObj);
 
 			//The PhotonView gets a photon view since it expects an object listener can no be static
 			eventListenerObj.AddComponent<PhotonView>();
@@ -143,7 +144,7 @@ public class PhotonMultiplayerProxy : NetworkProxy
 	public void CancelMatchFind()
 	{
 		// The flag is set before the switch so that callbacks still pending (OnJoinedLobby,
-		// OnPhotonRandomJoinFailed) see it and stop.
+		// OnPhotonRandomJoinFailed, OnJoinedRoom) see it and stop.
 		_cancelRequested = true;
 
 		switch(_state)
@@ -161,7 +162,7 @@ public class PhotonMultiplayerProxy : NetworkProxy
 			case State.WaitingForOpponent:
 				PhotonNetwork.LeaveRoom();
 				break;
-			// if we are here the cancel flag will be checked once it returns from OnJoinedLobby
+			// if we are here the cancel flag will be checked once the join or its failure returns
 			case State.WaitingJoinRoomResponse:
 				break;
 			default:
@@ -234,6 +235,10 @@ public class PhotonMultiplayerProxy : NetworkProxy
 	public void OnJoinedRoom()
 	{
 		CheckStateIs(State.WaitingJoinRoomResponse);
+
+		// A search cancelled while the join was pending stops here; OnExit then leaves the room.
+		if (!CheckCancelNotRequested())
+			return;
 
 		// A count of 1 means this client created the room and must wait for a second player.
 		if (PhotonNetwork.room.playerCount == 1)

@@ -96,8 +96,8 @@ public class Pile : MonoBehaviour
     {
         for (int i = 0; i < handCards.Length; ++i)
         {
-            // Every slot is assumed to hold a card. Comparison uses CardDescriptor equality.
-            if (handCards[i].Card == card)
+            // Empty slots are skipped. Comparison uses CardDescriptor equality.
+            if (handCards[i] != null && handCards[i].Card == card)
             {
                 return PullCardFromPile(i);
             }

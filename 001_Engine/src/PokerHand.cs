@@ -109,7 +109,8 @@ public class PokerHand
 	}
 
 	/// <summary>
-	/// Copies the cards into a list so the enumerable is walked only once.
+	/// Copies the cards into a list so the enumerable is walked only once. A number listed once per
+	/// matching card still adds each card once.
 	/// </summary>
 	void CrossCheckHandWithNumbers(IEnumerable<CardDescriptor> cards)
 	{
@@ -121,7 +122,7 @@ public class PokerHand
 		{
 			foreach (CardDescriptor card in cardList)
 			{
-				if (card.Number == number)
+				if (card.Number == number && !ScoringCards.Contains(card))
 					ScoringCards.Add(card);
 			}
 		}

@@ -433,8 +433,8 @@ public class ResultsScreen : MonoBehaviour
         betTierUnlockedRoot.SetActive(true);
         var text = betTierUnlockedRoot.GetComponentInChildren<Text>();
 
-        // Keeps the label text so HideResults can put it back.
-        betTierOriginalText = text.text;
+        // Keeps the label text so HideResults can put it back; a replay keeps the first one.
+        betTierOriginalText = betTierOriginalText ?? text.text;
         text.text = reward.Name;
 
         float animDuration = 1f;

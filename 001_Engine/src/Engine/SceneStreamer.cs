@@ -116,7 +116,7 @@ namespace Engine
 
         /// <summary>
         /// Repeat calls during an async load are ignored; a null async operation leaves IsLoading
-        /// false so Update never polls it.
+        /// and IsLoaded false, and the streamer drops the request.
         /// </summary>
         public void Load()
         {
@@ -136,6 +136,7 @@ namespace Engine
                 {
                     IsLoading = true;
 
+                    float fixedDeltaTime = Time.fixedDeltaTime;
                     //set fixeddeltatime to 0 here so that FixedUpdate-related distortions are not registered on sync scene loads
                     Time.fixedDeltaTime = 0f;
 
@@ -153,8 +154,8 @@ namespace Engine
                     IsLoaded = true;
                     m_loadCompleteFrame = Time.frameCount;  //prevent post load delay, this is a syncronous request
 
-                    //and reset it here now
-                    Time.fixedDeltaTime = 0.02f;
+                    //and restore it here now
+                    Time.fixedDeltaTime = fixedDeltaTime;
                 }
             }
         }
@@ -235,14 +236,15 @@ namespace Engine
         }
 
         /// <summary>
-        /// Adding a name already present throws, since Add refuses duplicate keys.
+        /// Also raised for a repeat request of a scene already loaded, which stays registered once.
         /// </summary>
         void OnSceneLoaded(Scene loadedScene)
         {
             UnityEngine.Debug.LogFormat("Scene loaded {0}", (loadedScene != null ? loadedScene.SceneName : "Unknown."));
 
+            loadedScene.Unloaded -= OnSceneUnloaded;
             loadedScene.Unloaded += OnSceneUnloaded;
-            m_loadedScenesByName.Add(loadedScene.SceneName, loadedScene);
+            m_loadedScenesByName[loadedScene.SceneName] = loadedScene;
 
             // Clearing the active loader lets the next queued request start on the following
             // Update.
@@ -291,7 +293,7 @@ namespace Engine
 
         /// <summary>
         /// Requests for scenes already loaded complete at once and are skipped; the first unloaded
-        /// one becomes the active loader.
+        /// one that starts loading becomes the active loader, and one that fails to start is dropped.
         /// </summary>
         void Update()
         {
@@ -307,8 +309,11 @@ namespace Engine
                 else
                 {
                     request.Load();
-                    m_activeloader = request;
-                    break;
+                    if (request.IsLoading || request.IsLoaded)
+                    {
+                        m_activeloader = request;
+                        break;
+                    }
                 }
             }
 
