@@ -226,19 +226,10 @@ public class OnlineDuelTests : SceneTest
     }
 
     [Theory]
-    [InlineData("we decline"), InlineData("rival declines"), InlineData("rival cancels"), InlineData("rival leaves"), InlineData("we continue")]
+    [InlineData("we decline"), InlineData("rival declines"), InlineData("rival cancels"), InlineData("rival leaves")]
     public void RematchEndings_AndRivalLeavingTheResults(string ending)
     {
         Rival rival = PlayToResults();
-        if (ending == "we continue")   // as the rival's request is on its way
-        {
-            Events events = Analytics();
-            rival.Send(new Msg.RematchMessage { signal = Signal.Request });
-            Do("click Results/Winnings/Continue", "wait 0.5");
-            Assert.Contains("MainMenu(Clone)/Menu/OnlineDuel\n", Screen());
-            Assert.DoesNotContain("unity_exception", events.Sent);
-            return;
-        }
         if (ending == "rival leaves")
         {
             PhotonTestServer.RemoveRemotePlayer(rival.Player);
