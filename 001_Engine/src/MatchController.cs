@@ -117,7 +117,11 @@ public class MatchController : MatchListener,
     public void OnReadyUpClicked()
     {
         if(_autoReadyUpTimer != null)
+        {
         	_autoReadyUpTimer.Abort();
+        	// Destroy is deferred to the end of the frame, so the field is cleared for the check below.
+        	_autoReadyUpTimer = null;
+        }
         	
         // Repeated clicks, including a timer firing after a manual click, are ignored after the
         // first.
@@ -128,8 +132,8 @@ public class MatchController : MatchListener,
         CheckStateIs(State.WaitingForReadyUp);
         _playerReady = true;
         _inGameUI.OnLocalPlayerClickedReady();
-        // The opponent may have readied first and already started the shared ten-second countdown;
-        // it is reused instead of starting a second one.
+        // A countdown the opponent's ready started was aborted above, so a fresh ten-second one is
+        // shown.
         if(!_autoReadyUpTimer) 
         {
             _autoReadyUpTimer = Timer.Create(10);

@@ -48,7 +48,7 @@ public class Pile : MonoBehaviour
         }
     }
 
-    public void InstantiateAndAnimateCardIn(int id, CardDescriptor card, bool opponent, Func<CardDescriptor, bool> clickCallback)
+    public void InstantiateAndAnimateCardIn(int id, CardDescriptor card, bool isPlayers, Func<CardDescriptor, bool> clickCallback)
     {
         if (handCards[id] != null)
         {
@@ -65,12 +65,12 @@ public class Pile : MonoBehaviour
         handCards[id].Card = card;
         handCards[id].animator.SetBool("IsDealt", true);
         handCards[id].animator.SetFloat("CardID", id);
-        float handType = opponent ? 1f : 0f;
+        float handType = isPlayers ? 1f : 0f;
         handCards[id].animator.SetFloat("IsPlayers", handType);
-        // IsPlayers is set true for the opponent, matching the animator float, which is 1 for the
-        // opponent.
-        handCards[id].IsPlayers = opponent;
-        handCards[id].animator.SetBool("StartsFlipped", !opponent);
+        // IsPlayers is set true for the player's pile, matching the animator float, which is 1 for
+        // the player, as in ChangeHandOwner.
+        handCards[id].IsPlayers = isPlayers;
+        handCards[id].animator.SetBool("StartsFlipped", !isPlayers);
 
         if (audioSource != null && dealCardAudioClips.Length > 0)
         {
@@ -129,11 +129,11 @@ public class Pile : MonoBehaviour
         return sb.ToString();
     }
 
-    public void DealCard(int id, bool opponent, Func<CardDescriptor, bool> clickCallback, CardDescriptor card)
+    public void DealCard(int id, bool isPlayers, Func<CardDescriptor, bool> clickCallback, CardDescriptor card)
     {
         if (handCards[id] == null)
         {
-            InstantiateAndAnimateCardIn(id, card, opponent, clickCallback);
+            InstantiateAndAnimateCardIn(id, card, isPlayers, clickCallback);
         }
         // A null card leaves the slot in place with its face state unchanged.
         handCards[id].Card = card;
@@ -144,14 +144,14 @@ public class Pile : MonoBehaviour
         }
     }
 
-    public void DealReplacementCard(bool opponent, Func<CardDescriptor, bool> clickCallback, CardDescriptor card)
+    public void DealReplacementCard(bool isPlayers, Func<CardDescriptor, bool> clickCallback, CardDescriptor card)
     {
         // Fills the first empty slot, the one left by the last pulled card.
         for(int i = 0; i < handCards.Length;i++)
         {
             if (handCards[i] == null)
             {
-                DealCard(i, opponent, clickCallback, card);
+                DealCard(i, isPlayers, clickCallback, card);
                 return;
             }
         }
@@ -236,7 +236,7 @@ public class Pile : MonoBehaviour
 
     public void ChangeHandOwner(bool isPlayers)
     {
-        // Here true maps to 1. A card dealt to the opponent also gets 1 in
+        // Here true maps to 1. A card dealt to the player's pile also gets 1 in
         // InstantiateAndAnimateCardIn.
         float i = isPlayers ? 1f : 0f;
         foreach (HandCard hc in handCards)

@@ -227,8 +227,8 @@ public class ResultsScreen : MonoBehaviour
         {
             case PokerHand.ComparisonResult.Draw:
                 {
-                    // Only the player's result text is set. The opponent's stays empty in every
-                    // outcome.
+                    // Only the player's result text is set. The opponent's is filled only when it
+                    // wins.
                     myResultText.text = "Draw";
                     _playerPanel.sprite = _drawSprite;
                     _playerPanel.color = _drawTint;
@@ -241,6 +241,7 @@ public class ResultsScreen : MonoBehaviour
                 {
                     _opponentPanel.sprite = _winnerSprite;
                     _opponentPanel.color = _winTint;
+                    opponentResultText.text = "Rival Wins!";
 
                     myResultText.text = "You Lose!";
                     _playerPanel.sprite = _loserSprite;

@@ -111,10 +111,10 @@ public class UIClock3D : MonoBehaviour
             flashing = true;
             DoClockfaceFlash();
         }
-        else
+        else if (_roundDuration - roundTimer >= _roundDuration / 3.3f && flashing)
         {
-            // This runs on every frame the first branch is not taken, so from the next frame
-            // flashing is false again until the remaining time rises above the threshold.
+            // Once the remaining time rises above the threshold again the flashing stops, and the
+            // pass under way ends with a fade back.
             flashing = false;
         }
     }
@@ -233,14 +233,13 @@ public class UIClock3D : MonoBehaviour
             yield return null;
             timer += Time.deltaTime;
         }
+        // Cleared before the chained call, so that call can start the next pass.
+        transitioning = false;
         if (oscilate)
         {
             fadeDown = !fadeDown;
             DoClockfaceFlash();
         }
-        // This is set only after the chained call, so that call still sees transitioning as true
-        // and starts nothing.
-        transitioning = false;
     }
 
     private void DisableClock()

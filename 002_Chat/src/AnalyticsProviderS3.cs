@@ -129,7 +129,9 @@ public class AnalyticsProviderS3 : AnalyticsProvider
 		requestForm.AddField("event", eventName);
 		requestForm.AddField("game_id", _gameId);
 		requestForm.AddField("payload", payload.toJson());
-		WWW request = new WWW(_host + _eventUrl, requestForm);
-		yield return request;
+		using (WWW request = new WWW(_host + _eventUrl, requestForm))
+		{
+			yield return request;
+		}
 	}
 }

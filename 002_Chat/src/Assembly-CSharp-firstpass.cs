@@ -235,8 +235,10 @@ public class AnalyticsProviderSwrve : AnalyticsProvider
 			// they are added.
 			requestForm.AddField(entry.Key, (string)entry.Value);
 		}
-		WWW request = new WWW(url + eventName, requestForm);
-		yield return request;
+		using (WWW request = new WWW(url + eventName, requestForm))
+		{
+			yield return request;
+		}
 	}
 
 	/// <summary>

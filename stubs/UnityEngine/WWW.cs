@@ -17,7 +17,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         readonly Task request;
@@ -30,6 +30,11 @@ namespace UnityEngine
         public bool isDone
         {
             get { return request.IsCompleted; }
+        }
+
+        // Nothing native is held: the answer is released as soon as it arrives.
+        public void Dispose()
+        {
         }
 
         public static string EscapeURL(string s)
