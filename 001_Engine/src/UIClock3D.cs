@@ -111,7 +111,7 @@ public class UIClock3D : MonoBehaviour
             flashing = true;
             DoClockfaceFlash();
         }
-        else if (_roundDuration - roundTimer >= _roundDuration / 3.3f && flashing)
+        else if (_roundDuration - roundTimer >= _roundDuration / 3.3f)
         {
             // Once the remaining time rises above the threshold again the flashing stops, and the
             // pass under way ends with a fade back.
