@@ -367,8 +367,7 @@ public class Misara
 		// The flag is set before any provider is called, so it reads true even if a provider
 		// throws. Configure must run first, or the loop hits a null array.
 		IsInSession = true;
-		AnalyticsProvider[] array = providers;
-		foreach (AnalyticsProvider analyticsProvider in array)
+		foreach (AnalyticsProvider analyticsProvider in providers)
 		{
 			if (analyticsProvider.IsActive())
 			{
@@ -380,8 +379,7 @@ public class Misara
 	public static void EndSession(Dictionary<string, object> payload = null)
 	{
 		IsInSession = false;
-		AnalyticsProvider[] array = providers;
-		foreach (AnalyticsProvider analyticsProvider in array)
+		foreach (AnalyticsProvider analyticsProvider in providers)
 		{
 			if (analyticsProvider.IsActive())
 			{
@@ -392,8 +390,7 @@ public class Misara
 
 	public static void SendEvent(string name, Dictionary<string, object> payload = null)
 	{
-		AnalyticsProvider[] array = providers;
-		foreach (AnalyticsProvider analyticsProvider in array)
+		foreach (AnalyticsProvider analyticsProvider in providers)
 		{
 			if (analyticsProvider.IsActive())
 			{
@@ -404,8 +401,7 @@ public class Misara
 
 	public static void Purchase(string item, string currency, int cost, int quantity, Dictionary<string, object> payload = null)
 	{
-		AnalyticsProvider[] array = providers;
-		foreach (AnalyticsProvider analyticsProvider in array)
+		foreach (AnalyticsProvider analyticsProvider in providers)
 		{
 			if (analyticsProvider.IsActive())
 			{
@@ -416,8 +412,7 @@ public class Misara
 
 	public static void StartTimedEvent(string name, Dictionary<string, object> payload = null)
 	{
-		AnalyticsProvider[] array = providers;
-		foreach (AnalyticsProvider analyticsProvider in array)
+		foreach (AnalyticsProvider analyticsProvider in providers)
 		{
 			if (analyticsProvider.IsActive())
 			{
@@ -428,8 +423,7 @@ public class Misara
 
 	public static void EndTimedEventOneDay(string name, Dictionary<string, object> payload = null)
 	{
-		AnalyticsProvider[] array = providers;
-		foreach (AnalyticsProvider analyticsProvider in array)
+		foreach (AnalyticsProvider analyticsProvider in providers)
 		{
 			if (analyticsProvider.IsActive())
 			{
@@ -441,8 +435,7 @@ public class Misara
 
 	public static void SendTimedEventOneDay(string name, long milliS, Dictionary<string, object> payload = null)
 	{
-		AnalyticsProvider[] array = providers;
-		foreach (AnalyticsProvider analyticsProvider in array)
+		foreach (AnalyticsProvider analyticsProvider in providers)
 		{
 			if (analyticsProvider.IsActive())
 			{
@@ -454,8 +447,7 @@ public class Misara
 
 	public static void EndTimedEvent(string name)
 	{
-		AnalyticsProvider[] array = providers;
-		foreach (AnalyticsProvider analyticsProvider in array)
+		foreach (AnalyticsProvider analyticsProvider in providers)
 		{
 			if (analyticsProvider.IsActive())
 			{
@@ -467,8 +459,7 @@ public class Misara
 	public static void LogTimedEventOverride(string name, float decaSeconds)
 	{
 		Debug.Log("Misara: LogTimedEventOverride: " + name + "    " + decaSeconds);
-		AnalyticsProvider[] array = providers;
-		foreach (AnalyticsProvider analyticsProvider in array)
+		foreach (AnalyticsProvider analyticsProvider in providers)
 		{
 			if (analyticsProvider.IsActive())
 			{
@@ -480,8 +471,7 @@ public class Misara
 
 	public static void CancelTimedEvent(string name)
 	{
-		AnalyticsProvider[] array = providers;
-		foreach (AnalyticsProvider analyticsProvider in array)
+		foreach (AnalyticsProvider analyticsProvider in providers)
 		{
 			if (analyticsProvider.IsActive())
 			{
@@ -728,7 +718,7 @@ public class LinearToExponentialScale
 	public int getScalePointValueForDataValue(double dataValue)
 	{
 		// Example: 3.2 with 5 linear points gives 4.
-		if (dataValue < (double)linearDataPointCount)
+		if (dataValue < linearDataPointCount)
 		{
 			return (int)Math.Ceiling(dataValue);
 		}
@@ -756,7 +746,7 @@ public class LinearToExponentialScale
 		double step = (logMax - Math.Log10(startOfScale)) / (nDataPoints * 1f);
 		// Values above scaleMax take the last data point, which returns scaleMax.
 		double dataPoint = nDataPoints;
-		if (dataValue <= (double)scaleMax)
+		if (dataValue <= scaleMax)
 		{
 			double logValue = Math.Log10(dataValue);
 			dataPoint = (logValue - logStart) / step;

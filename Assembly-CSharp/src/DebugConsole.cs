@@ -53,8 +53,7 @@ public sealed class DebugConsole : MonoBehaviour
 	public DebugConsole()
 	{
 		// Help is registered at construction, so any later attempt to add "help" throws.
-		DebugConsole.HelpCommand helpCommand = new DebugConsole.HelpCommand(this);
-		this.AddCommand("Help", helpCommand);
+		this.AddCommand("Help", new DebugConsole.HelpCommand(this));
 	}
 
 	private void Start()
@@ -76,19 +75,14 @@ public sealed class DebugConsole : MonoBehaviour
 		}
 		if (this.m_commandLUT.ContainsKey(commandID.ToLower()))
 		{
-			throw new UnityException(string.Concat(new string[]
-			{
-				"Duplicate command \"",
-				commandID,
-				"\" exists."
-			}));
+			throw new UnityException("Duplicate command \"" + commandID + "\" exists.");
 		}
 		this.m_commandLUT.Add(commandID.ToLower(), commandToAdd);
 	}
 
 	public IEnumerator<string> AllCommandNames()
 	{
-		return this.m_commandLUT.Keys.GetEnumerator() as IEnumerator<string>;
+		return this.m_commandLUT.Keys.GetEnumerator();
 	}
 
 	private void Update()
@@ -96,8 +90,7 @@ public sealed class DebugConsole : MonoBehaviour
 		this._input = base.GetComponent<UserInputInterface>().Context<DebugConsoleInputContext>();
 		// The toggle is read from the global context of user 0, so it works while the console is
 		// hidden.
-		bool flag = this.IsAnyKeyPressed(Game.User[0].Input.Context<GlobalInputContext>(), this.ActionKeys.ActivateToggle);
-		if (flag)
+		if (this.IsAnyKeyPressed(Game.User[0].Input.Context<GlobalInputContext>(), this.ActionKeys.ActivateToggle))
 		{
 			this.Visible = !this.Visible;
 		}
@@ -111,10 +104,10 @@ public sealed class DebugConsole : MonoBehaviour
 				this.FindCommandsMatchingName(this.InputPanel.Text, ref this.m_autocompleteOptions);
 			}
 			// The panel shows only for non-empty input that names a command or matches some.
-			bool flag2 = this.InputPanel.Text != string.Empty && (!string.IsNullOrEmpty(this.m_legitimateCommand) || this.m_autocompleteOptions.Count != 0);
-			this.AutoCompletePanel.gameObject.SetActive(flag2);
-			this.OutputPanel.Opacity = flag2 ? 0.1f : 1f;
-			if (flag2 && this.IsAnyKeyPressed(this._input, this.ActionKeys.AutocompleteKeys) && this.m_autocompleteOptions.Count != 0)
+			bool showAutocomplete = this.InputPanel.Text != string.Empty && (!string.IsNullOrEmpty(this.m_legitimateCommand) || this.m_autocompleteOptions.Count != 0);
+			this.AutoCompletePanel.gameObject.SetActive(showAutocomplete);
+			this.OutputPanel.Opacity = showAutocomplete ? 0.1f : 1f;
+			if (showAutocomplete && this.IsAnyKeyPressed(this._input, this.ActionKeys.AutocompleteKeys) && this.m_autocompleteOptions.Count != 0)
 			{
 				// The options are sorted, so completion takes the alphabetically last match.
 				this.InputPanel.Text = this.m_autocompleteOptions[this.m_autocompleteOptions.Count - 1];
@@ -124,14 +117,12 @@ public sealed class DebugConsole : MonoBehaviour
 			{
 				if (this.m_commandHistoryEnumerator.MoveNext())
 				{
-					string inputPanel_Text = this.m_commandHistoryEnumerator.Current as string;
-					this.InputPanel.Text = inputPanel_Text;
+					this.InputPanel.Text = this.m_commandHistoryEnumerator.Current;
 				}
 			}
 			else if (this.IsAnyKeyPressed(this._input, this.ActionKeys.ScrollDownKeys) && this.m_commandHistoryEnumerator.MovePrev())
 			{
-				string inputPanel_Text2 = this.m_commandHistoryEnumerator.Current as string;
-				this.InputPanel.Text = inputPanel_Text2;
+				this.InputPanel.Text = this.m_commandHistoryEnumerator.Current;
 			}
 			string inputString = Game.User[0].Input.Device<Engine.Input.Devices.IKeyboard>().inputString;
 			if (inputString != string.Empty)
@@ -148,7 +139,7 @@ public sealed class DebugConsole : MonoBehaviour
 				}
 				this.ProcessInputText(inputString);
 			}
-			if (flag2)
+			if (showAutocomplete)
 			{
 				this.PopulateAutocompletePanel();
 			}
@@ -178,23 +169,20 @@ public sealed class DebugConsole : MonoBehaviour
 	private void PopulateAutocompletePanel()
 	{
 		StringBuilder stringBuilder = new StringBuilder();
-		List<string> list = this.m_autocompleteOptions;
 		if (!string.IsNullOrEmpty(this.m_legitimateCommand))
 		{
 			stringBuilder.Append(this.m_legitimateCommand);
 		}
 		else if (this.m_autocompleteOptions.Count != 0)
 		{
-			for (int i = 0; i < list.Count - 1; i++)
+			for (int i = 0; i < this.m_autocompleteOptions.Count - 1; i++)
 			{
-				string value = list[i];
-				stringBuilder.Append(value);
+				stringBuilder.Append(this.m_autocompleteOptions[i]);
 				stringBuilder.AppendLine();
 			}
-			if (list.Count > 0)
+			if (this.m_autocompleteOptions.Count > 0)
 			{
-				string value2 = list[list.Count - 1];
-				stringBuilder.Append(value2);
+				stringBuilder.Append(this.m_autocompleteOptions[this.m_autocompleteOptions.Count - 1]);
 			}
 		}
 		this.AutoCompletePanel.Text = stringBuilder.ToString();
@@ -225,7 +213,7 @@ public sealed class DebugConsole : MonoBehaviour
 			// Any input that begins with a registered name counts as that command, checked in
 			// dictionary order with leading whitespace ignored. So "help me" resolves to "help",
 			// and the first name that is a prefix wins.
-			if (text.TrimStart(new char[0]).ToLower().StartsWith(enumerator.Current.ToLower()))
+			if (text.TrimStart().ToLower().StartsWith(enumerator.Current.ToLower()))
 			{
 				commandName = enumerator.Current;
 				return true;
@@ -282,7 +270,7 @@ public sealed class DebugConsole : MonoBehaviour
 			int startIndex = commandString.IndexOf(commandName);
 			// The command name and any whitespace after it are removed, leaving only the argument
 			// text.
-			commandString = commandString.Remove(startIndex, commandName.Length).TrimStart(new char[0]);
+			commandString = commandString.Remove(startIndex, commandName.Length).TrimStart();
 			// An odd number of quotes leaves a quoted argument unclosed, so the command is
 			// rejected before splitting.
 			if (Regex.Matches(commandString, "\"").Count % 2 != 0)
@@ -294,23 +282,21 @@ public sealed class DebugConsole : MonoBehaviour
 			// "b c", "", and removing the whitespace-only entries leaves the arguments ["a", "b
 			// c"], with the quotes stripped.
 			Regex regex = new Regex("(?<match>[a-zA-Z0-9-_.-]+)|\\\"(?<match>[\\w\\s]*)\"");
-			List<string> list = regex.Split(commandString).ToList<string>();
-			list.RemoveAll((string m) => string.IsNullOrEmpty(m.Trim()));
+			List<string> args = regex.Split(commandString).ToList();
+			args.RemoveAll((string m) => string.IsNullOrEmpty(m.Trim()));
 			ConsoleCommand command;
 			if (this.FindCommandByName(commandName, out command))
 			{
-				this.ExecuteCommand(command, list);
+				this.ExecuteCommand(command, args);
 			}
 			else
 			{
-				string message = "Command \"" + commandName + "\" not found.";
-				this.OutputMessage(message);
+				this.OutputMessage("Command \"" + commandName + "\" not found.");
 			}
 		}
 		else
 		{
-			string message2 = "Command not recognised.";
-			this.OutputMessage(message2);
+			this.OutputMessage("Command not recognised.");
 		}
 	}
 
