@@ -83,7 +83,6 @@ public class AiMultiplayerProxy : NetworkProxy
         switch (msg.Type)
         {
             case GameMessage.MessageType.FoundOpponent:
-                var foundOppData = msg as GameMessage.FoundOpponentData;
                 Job.make(PseudoOpponentData());
                 break;
             case GameMessage.MessageType.Play:

@@ -44,20 +44,20 @@ public class CardAnimDebug : MonoBehaviour
 
     /// <summary>
     /// Five rounds, player then opponent, each deal 0.1 s apart, so about 1 s in total. Player card
-    /// u uses descriptor id u (0–4); opponent cards get none.
+    /// cardIndex uses descriptor id cardIndex (0–4); opponent cards get none.
     /// </summary>
     public IEnumerator DoDealCards()
     {
-        int u = 0;
-        int ii = 5;
-        while (u < ii)
+        int cardIndex = 0;
+        int cardCount = 5;
+        while (cardIndex < cardCount)
         {
-            CardDescriptor c = CardDescriptor.GetCardById(u);
-            controller._playerHand.DealCard(u, true, null, c);
-            yield return new WaitForSeconds(0.1f);
-            controller._opponentHand.DealCard(u, false, null, null);
-            yield return new WaitForSeconds(0.1f); // pause between each deal
-            u++;
+            CardDescriptor c = CardDescriptor.GetCardById(cardIndex);
+            controller._playerHand.DealCard(cardIndex, true, null, c);
+            yield return new WaitForSeconds(PlayArea3D.CardDealInterval);
+            controller._opponentHand.DealCard(cardIndex, false, null, null);
+            yield return new WaitForSeconds(PlayArea3D.CardDealInterval); // pause between each deal
+            cardIndex++;
         }
     }
 

@@ -74,16 +74,16 @@ public class InGameUI : MonoBehaviour, UIController, PlayArea3D.PlayArea3DListen
         }
     }
 
-    private void QueueCoroutine(Func<IEnumerator> foo)
+    private void QueueCoroutine(Func<IEnumerator> routine)
     {
-        StartCoroutine(DoQueueCoroutine(foo));
+        StartCoroutine(DoQueueCoroutine(routine));
     }
 
     /// <summary>
     /// Queued coroutines run one at a time in the order they were queued. Each call takes the next
     /// ticket id and polls every frame until all earlier tickets have finished.
     /// </summary>
-    private IEnumerator DoQueueCoroutine(Func<IEnumerator> foo)
+    private IEnumerator DoQueueCoroutine(Func<IEnumerator> routine)
     {
         uint id = _currentCoroutineId++;
         while (_nextCoroutineToExecute < id)
@@ -91,9 +91,9 @@ public class InGameUI : MonoBehaviour, UIController, PlayArea3D.PlayArea3DListen
             yield return null;
         }
 
-        yield return StartCoroutine(foo());
+        yield return StartCoroutine(routine());
 
-        // The counter only advances after foo's coroutine completes. If foo never finishes, every
+        // The counter only advances after the routine completes. If it never finishes, every
         // later queued coroutine waits forever.
         ++_nextCoroutineToExecute;
     }

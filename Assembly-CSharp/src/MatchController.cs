@@ -194,23 +194,22 @@ public class MatchController : MatchListener,
                     throw new Exception("Opponent readying up multiple times");
                 }
                 _opponentReady = true;
-                var reusableVariable = readyUpData;
                 // Exactly one side supplies a real seed: the server must receive the marker, and
                 // the client must receive a seed.
                 if (_isServer)
                 {
-                    if (reusableVariable.Seed != int.MaxValue)
+                    if (readyUpData.Seed != int.MaxValue)
                     {
                         throw new Exception("Both players trying to determine seed");
                     }
                 }
                 else
                 {
-                    if (reusableVariable.Seed == int.MaxValue)
+                    if (readyUpData.Seed == int.MaxValue)
                     {
                         throw new Exception("Neither player trying to determine seed");
                     }
-                    CreateMatch(reusableVariable.Seed, false);
+                    CreateMatch(readyUpData.Seed, false);
                 }
 
                 // Once the opponent is ready, a ten-second countdown starts for the local player.
@@ -366,8 +365,8 @@ public class MatchController : MatchListener,
         #region Analytics
         Dictionary<string, object> eventProps = new Dictionary<string, object>();
         eventProps.Add("result", matchResult.ToString());
-        eventProps.Add("autopicks", (int)_autoPicks);
-        eventProps.Add("matches_played", (int)LocalPlayerStats.MatchesPlayed);
+        eventProps.Add("autopicks", _autoPicks);
+        eventProps.Add("matches_played", LocalPlayerStats.MatchesPlayed);
         eventProps.Add("match_type", matchType.ToString());
         if(result.BetReward.HasValue)
         {

@@ -238,10 +238,10 @@ public class Pile : MonoBehaviour
     {
         // Here true maps to 1. A card dealt to the player's pile also gets 1 in
         // InstantiateAndAnimateCardIn.
-        float i = isPlayers ? 1f : 0f;
+        float handType = isPlayers ? 1f : 0f;
         foreach (HandCard hc in handCards)
         {
-            hc.animator.SetFloat("IsPlayers", i);
+            hc.animator.SetFloat("IsPlayers", handType);
             hc.IsPlayers = isPlayers;
         }
     }

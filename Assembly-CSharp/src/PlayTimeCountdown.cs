@@ -22,15 +22,14 @@ public class PlayTimeCountdown : MonoBehaviour {
     public void UpdatePlayTimeLeft(float elapsed, float total) {
         float thisFrame = 1f - (elapsed / total);
         _fill.fillAmount = thisFrame;
-        float lastFrame = thisFrame;
         _text.text = ((int) (total - elapsed)).ToString("0");
 
         // Below a quarter left the text flickers between bright and dark red; above half it is
         // plain green, and between the two it blends red toward green.
-        if(lastFrame < 0.25f) {
-            _text.color = Color.Lerp(BrightRed, DarkRed, Mathf.Abs(Mathf.Sin((0.25f - lastFrame) * 60)));
-        } else if(lastFrame < 0.5f) {
-            _text.color = Color.Lerp(BrightRed, Green, (lastFrame - 0.25f) / 0.25f);
+        if(thisFrame < 0.25f) {
+            _text.color = Color.Lerp(BrightRed, DarkRed, Mathf.Abs(Mathf.Sin((0.25f - thisFrame) * 60)));
+        } else if(thisFrame < 0.5f) {
+            _text.color = Color.Lerp(BrightRed, Green, (thisFrame - 0.25f) / 0.25f);
         } else {
             _text.color = Green;
         }

@@ -23,7 +23,7 @@ namespace Engine
     /// </summary>
     public class SceneLoader
     {
-        private const int c_postLoadDelay = 2;    //Number of frames to wait after load is completed before returning active instance
+        public const int c_postLoadDelay = 2;    //Number of frames to wait after load is completed before returning active instance
 
         private int m_loadCompleteFrame;
         private Scene m_loadedScene;
@@ -206,7 +206,7 @@ namespace Engine
         /// <summary>
         /// Static entry point that routes through the shared instance.
         /// </summary>
-        public static SceneLoader Load(string sceneName, Action<Scene> onComplete, bool async = true, bool additive = false, int postLoadFrameDelay = 2)
+        public static SceneLoader Load(string sceneName, Action<Scene> onComplete, bool async = true, bool additive = false, int postLoadFrameDelay = SceneLoader.c_postLoadDelay)
         {
             var streamer = Instance;
 
@@ -216,7 +216,7 @@ namespace Engine
         /// <summary>
         /// Reloading a scene by name first unloads the copy already loaded under that name.
         /// </summary>
-        public SceneLoader LoadScene(string sceneName, Action<Scene> onComplete, bool async = true, bool additive = false, int postLoadFrameDelay = 2)
+        public SceneLoader LoadScene(string sceneName, Action<Scene> onComplete, bool async = true, bool additive = false, int postLoadFrameDelay = SceneLoader.c_postLoadDelay)
         {
             Scene oldScene;
             if (m_loadedScenesByName.TryGetValue(sceneName, out oldScene))
