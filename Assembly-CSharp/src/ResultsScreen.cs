@@ -314,7 +314,7 @@ public class ResultsScreen : MonoBehaviour
 
                 // At 50 or more the ad doubles winnings or returns the bet. Below 50 it offers a
                 // flat 20 gold and passes won=false whatever the outcome.
-                if (adsManager.LastAmountBet >= 50)
+                if (adsManager.LastAmountBet >= ShowAds.MinimumBetForBetReward)
                 {
                     bool hasWon = false;
                     if (_matchResult.Result == PokerHand.ComparisonResult.Win)

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 public class ShowAds : MonoBehaviour
 {
     private const string RewardedPlacement = "rewardedVideo";
-    private const int MinimumBetForBetReward = 50;
+    public const int MinimumBetForBetReward = 50;
     private const int SmallBetReward = 20;
 
     private Text _textBox;
