@@ -43,20 +43,19 @@ public class Hopper : MonoBehaviour
     [ContextMenu("Test")]
     void Test()
     {
-        GameObject _3DCardObject = Instantiate(_3DCard, _startPosTransform.position, Quaternion.identity) as GameObject;
-        _3DCardObject.transform.parent = transform;
+        GameObject cardObject = Instantiate(_3DCard, _startPosTransform.position, Quaternion.identity) as GameObject;
+        cardObject.transform.parent = transform;
 
-        HandCard m_3DCard = _3DCardObject.GetComponent<HandCard>();
+        HandCard card = cardObject.GetComponent<HandCard>();
 
-        m_3DCard.Initialize(null);
-        m_3DCard.animator.SetBool("IsDealt", true);
-        m_3DCard.animator.SetFloat("CardID", 0);
+        card.Initialize(null);
+        card.animator.SetBool("IsDealt", true);
+        card.animator.SetFloat("CardID", 0);
 
-        var playersValue = 0f;
-        m_3DCard.animator.SetFloat("IsPlayers", playersValue);
-        m_3DCard.IsPlayers = true;
-        m_3DCard.animator.SetBool("StartsFlipped", true);
-        PushToHopper(m_3DCard);
+        card.animator.SetFloat("IsPlayers", 0f);
+        card.IsPlayers = true;
+        card.animator.SetBool("StartsFlipped", true);
+        PushToHopper(card);
     }
 
     public void PushToHopper(HandCard cardObject, System.Action callback = null)

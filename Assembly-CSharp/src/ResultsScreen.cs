@@ -344,7 +344,7 @@ public class ResultsScreen : MonoBehaviour
 
                     // Analytics records the real outcome even though the ad manager was told false
                     // above.
-                    bool hasWon = _matchResult.Result == PokerHand.ComparisonResult.Win ? true : false;
+                    bool hasWon = _matchResult.Result == PokerHand.ComparisonResult.Win;
                     
                     var paramss = new Dictionary<string, object>
                     {

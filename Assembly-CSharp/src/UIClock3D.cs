@@ -146,7 +146,7 @@ public class UIClock3D : MonoBehaviour
 
     private IEnumerator DoMinuteRotation()
     {
-        Vector3 tempRot = _minuteHand.eulerAngles;
+        Vector3 startRot = _minuteHand.eulerAngles;
         while (roundTimer < _roundDuration)
         {
             // Rotates by 360 / _roundDuration degrees per second, so one full turn takes one
@@ -162,7 +162,7 @@ public class UIClock3D : MonoBehaviour
         {
             // Frame steps leave the hand slightly off, so it is eased to exactly one full turn
             // from where it started.
-            _minuteHand.rotation = Quaternion.Lerp(curRot, Quaternion.Euler(tempRot + new Vector3(0, 0, 360f)), timer / _overshootDuration);
+            _minuteHand.rotation = Quaternion.Lerp(curRot, Quaternion.Euler(startRot + new Vector3(0, 0, 360f)), timer / _overshootDuration);
             yield return null;
             timer += Time.deltaTime;
         }
@@ -174,7 +174,7 @@ public class UIClock3D : MonoBehaviour
     private IEnumerator DoHourTransition()
     {
         float timer = 0f;
-        Vector3 tempRot = _hourHand.eulerAngles;
+        Vector3 startRot = _hourHand.eulerAngles;
         while (timer < _hourHandTransitionDuration)
         {
             _hourHand.Rotate(Vector3.forward, 1f / _hourHandTransitionDuration * 30f * Time.deltaTime);
@@ -187,7 +187,7 @@ public class UIClock3D : MonoBehaviour
         {
             // Eases the hand to exactly 30 degrees past its starting angle, clearing drift from
             // the per-frame steps.
-            _hourHand.rotation = Quaternion.Lerp(curRot, Quaternion.Euler(tempRot + new Vector3(0, 0, 30)), timer / _overshootDuration);
+            _hourHand.rotation = Quaternion.Lerp(curRot, Quaternion.Euler(startRot + new Vector3(0, 0, 30)), timer / _overshootDuration);
             yield return null;
             timer += Time.deltaTime;
         }
